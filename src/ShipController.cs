@@ -2,16 +2,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using DG.Tweening;
 using CodeStage.AntiCheat.ObscuredTypes;
-using CodeStage.AntiCheat.Detectors;
 using SA.Android.App;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using DarkTonic.MasterAudio;
-using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 
 [RequireComponent(typeof(ShipBase))]
 public class ShipController : MonoBehaviour

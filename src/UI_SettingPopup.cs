@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Purchasing;
 
 /// <summary>
 /// Settings popup. It pauses the game while open and restores the previous time scale on close.
