@@ -1,0 +1,72 @@
+// Stands in for the Anti-Cheat Toolkit's ObscuredPrefs (CodeStage.AntiCheat.ObscuredTypes).
+// Plain local replacement: an in-memory key-value table that Save() writes, unencrypted, to
+// "obscuredprefs.json" under Application.persistentDataPath. Each value keeps its kind through a tag
+// ("i:5", "s:text", ...); a getter of another kind sees the default. An engine reset or a new data path
+// drops what is in memory, so unsaved changes are lost, as on a device restart.
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using PluginStandIns;
+using UnityEngine;
+
+namespace CodeStage.AntiCheat.ObscuredTypes
+{
+    public static class ObscuredPrefs
+    {
+        private const string FileName = "obscuredprefs.json";
+        private static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+        private static Dictionary<string, string> values;
+        private static string loadedFrom;
+
+        static ObscuredPrefs() { Engine.OnReset += () => values = null; }
+
+        /// <summary>The table for the current data path, read from its file on first use.</summary>
+        private static Dictionary<string, string> Values
+        {
+            get
+            {
+                string path = LocalJsonFile.PathOf(FileName);
+                if (values == null || path != loadedFrom)
+                {
+                    values = LocalJsonFile.Read(path);
+                    loadedFrom = path;
+                }
+                return values;
+            }
+        }
+
+        private static void Set(string key, char kind, string text) { Values[key] = kind + ":" + text; }
+
+        private static bool TryGet(string key, char kind, out string text)
+        {
+            text = null;
+            if (!Values.TryGetValue(key, out string stored) || stored.Length < 2 || stored[0] != kind || stored[1] != ':') return false;
+            text = stored.Substring(2);
+            return true;
+        }
+
+        public static string GetString(string key, string defaultValue = "") => TryGet(key, 's', out string t) ? t : defaultValue;
+        public static void SetString(string key, string value) => Set(key, 's', value ?? "");
+        public static int GetInt(string key, int defaultValue = 0) => TryGet(key, 'i', out string t) ? int.Parse(t, Inv) : defaultValue;
+        public static void SetInt(string key, int value) => Set(key, 'i', value.ToString(Inv));
+        public static long GetLong(string key, long defaultValue = 0) => TryGet(key, 'l', out string t) ? long.Parse(t, Inv) : defaultValue;
+        public static void SetLong(string key, long value) => Set(key, 'l', value.ToString(Inv));
+        public static float GetFloat(string key, float defaultValue = 0f) => TryGet(key, 'f', out string t) ? float.Parse(t, Inv) : defaultValue;
+        public static void SetFloat(string key, float value) => Set(key, 'f', value.ToString("R", Inv));
+        public static bool GetBool(string key, bool defaultValue = false) => TryGet(key, 'b', out string t) ? t == "1" : defaultValue;
+        public static void SetBool(string key, bool value) => Set(key, 'b', value ? "1" : "0");
+
+        public static bool HasKey(string key) => Values.ContainsKey(key);
+        public static void DeleteKey(string key) => Values.Remove(key);
+
+        /// <summary>Empties the table and removes its file at once.</summary>
+        public static void DeleteAll()
+        {
+            Values.Clear();
+            if (File.Exists(loadedFrom)) File.Delete(loadedFrom);
+        }
+
+        /// <summary>Writes the whole table to its file.</summary>
+        public static void Save() { LocalJsonFile.Write(LocalJsonFile.PathOf(FileName), Values); }
+    }
+}

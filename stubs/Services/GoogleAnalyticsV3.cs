@@ -1,0 +1,19 @@
+// Stands in for the Google Analytics V3 plug-in. Plain local replacement: events are written to the log.
+using PluginStandIns;
+using UnityEngine;
+
+public class GoogleAnalyticsV3 : MonoBehaviour
+{
+    private static GoogleAnalyticsV3 sInstance;
+
+    /// <summary>Made on first use on its own DontDestroyOnLoad object, and again after it was destroyed.</summary>
+    public static GoogleAnalyticsV3 instance => ServiceObject.Get(ref sInstance, "GoogleAnalyticsV3");
+
+    /// <summary>An instance placed in a scene is the one used.</summary>
+    private void Awake() { if (sInstance == null) sInstance = this; }
+
+    public void LogEvent(string category, string action, string label, long value)
+    {
+        Debug.Log("GoogleAnalytics event: " + category + " / " + action + " / " + label + " / " + value);
+    }
+}

@@ -1,0 +1,72 @@
+// Stands in for Stan's Assets iOS Native iCloud key-value store (SA.iOS.Foundation).
+// Plain local replacement: the "iCloud" store is a JSON file of its own, "icloud_kvs.json" under
+// Application.persistentDataPath, written on every Set. Values are kept as text and read back through
+// ISN_NSKeyValueObject. An engine reset drops only the in-memory copy; the file stays.
+using System.Collections.Generic;
+using System.Globalization;
+using PluginStandIns;
+using UnityEngine;
+
+namespace SA.iOS.Foundation
+{
+    public static class ISN_NSUbiquitousKeyValueStore
+    {
+        private const string FileName = "icloud_kvs.json";
+        private static Dictionary<string, string> values;
+        private static string loadedFrom;
+
+        static ISN_NSUbiquitousKeyValueStore() { Engine.OnReset += () => values = null; }
+
+        private static Dictionary<string, string> Values
+        {
+            get
+            {
+                string path = LocalJsonFile.PathOf(FileName);
+                if (values == null || path != loadedFrom)
+                {
+                    values = LocalJsonFile.Read(path);
+                    loadedFrom = path;
+                }
+                return values;
+            }
+        }
+
+        private static void Set(string key, string text)
+        {
+            Values[key] = text;
+            Synchronize();
+        }
+
+        public static void SetString(string key, string value) => Set(key, value ?? "");
+        public static void SetBool(string key, bool value) => Set(key, value ? "true" : "false");
+        public static void SetInt(string key, int value) => Set(key, value.ToString(CultureInfo.InvariantCulture));
+        public static void SetLong(string key, long value) => Set(key, value.ToString(CultureInfo.InvariantCulture));
+        public static void SetFloat(string key, float value) => Set(key, value.ToString("R", CultureInfo.InvariantCulture));
+
+        /// <summary>The stored value; for a missing key an object whose values are "", false and 0.</summary>
+        public static ISN_NSKeyValueObject KeyValueStoreObjectForKey(string key)
+            => new ISN_NSKeyValueObject(key, Values.TryGetValue(key, out string text) ? text : "");
+
+        /// <summary>Writes the store to its file.</summary>
+        public static void Synchronize() { LocalJsonFile.Write(LocalJsonFile.PathOf(FileName), Values); }
+    }
+
+    /// <summary>One value of the store, read as the kind the caller asks for.</summary>
+    public class ISN_NSKeyValueObject
+    {
+        private static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
+
+        public ISN_NSKeyValueObject(string key, string value)
+        {
+            Key = key;
+            StringValue = value ?? "";
+        }
+
+        public string Key { get; }
+        public string StringValue { get; }
+        public bool BoolValue => StringValue == "true" || StringValue == "1";
+        public int IntValue => int.TryParse(StringValue, NumberStyles.Integer, Inv, out int v) ? v : 0;
+        public long LongValue => long.TryParse(StringValue, NumberStyles.Integer, Inv, out long v) ? v : 0;
+        public float FloatValue => float.TryParse(StringValue, NumberStyles.Float, Inv, out float v) ? v : 0f;
+    }
+}
