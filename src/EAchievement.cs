@@ -1,0 +1,13 @@
+/// <summary>
+/// The achievement rows.
+/// </summary>
+public enum EAchievement
+{
+    Attendance,
+    Level,
+    GetCrew,
+    GetIsland,
+    KillEnemy,
+    GetFlag,
+    KillBoss
+}

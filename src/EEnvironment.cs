@@ -1,0 +1,9 @@
+/// <summary>
+/// Environment zone kinds at sea.
+/// </summary>
+public enum EEnvironment
+{
+    Fog,
+    Bush,
+    Sunken
+}

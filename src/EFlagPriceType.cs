@@ -1,0 +1,7 @@
+/// <summary>
+/// How a flag is unlocked.
+/// </summary>
+public enum EFlagPriceType
+{
+    ISLAND
+}

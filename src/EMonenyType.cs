@@ -1,0 +1,11 @@
+/// <summary>
+/// The currencies kept in the profile.
+/// </summary>
+public enum EMonenyType
+{
+    gold,
+    fish,
+    wood,
+    iron,
+    diamond
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Grade of a reward chest held in a chest slot; None is an empty grade.
+/// </summary>
+public enum ERewardBoxGrade
+{
+    None,
+    Gold
+}

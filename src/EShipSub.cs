@@ -1,0 +1,16 @@
+/// <summary>
+/// Model tiers of the escort ships; a tier covers 100 ship levels.
+/// </summary>
+public enum EShipSub
+{
+    LEVEL_01 = 1,
+    LEVEL_02,
+    LEVEL_03,
+    LEVEL_04,
+    LEVEL_05,
+    LEVEL_06,
+    LEVEL_07,
+    LEVEL_08,
+    LEVEL_09,
+    LEVEL_10
+}

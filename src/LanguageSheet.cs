@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Sheet of UI texts by key.
+/// </summary>
+public class LanguageSheet : ScriptableObject
+{
+    public LanguageSheetData[] dataArray;
+}
