@@ -89,8 +89,16 @@ public class MyInventoryDataManager : MonoBehaviour
     {
         // Done in Start rather than Awake so that every Awake, including the cloud manager's, has
         // already run.
-        GoogleCloudManager.Instance.loadAction += GoogleCloudLoad;
-        GoogleCloudManager.Instance.saveAction += GoogleCloudSave;
+        if (Application.platform == RuntimePlatform.IPhonePlayer)
+        {
+            GoogleCloudManager.Instance.loadAction += ICloudLoad;
+            GoogleCloudManager.Instance.saveAction += ICloudSave;
+        }
+        else
+        {
+            GoogleCloudManager.Instance.loadAction += GoogleCloudLoad;
+            GoogleCloudManager.Instance.saveAction += GoogleCloudSave;
+        }
     }
 
     private void GoogleCloudSave()

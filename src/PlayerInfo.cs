@@ -303,9 +303,17 @@ public class PlayerInfo : MonoBehaviour
         spawnShipType.Add(EShipType.Guide);
         spawnShipType.Add(EShipType.Multi);
 
-        // The cloud manager calls these when it loads or saves.
-        GoogleCloudManager.Instance.loadAction += GoogleCloudLoad;
-        GoogleCloudManager.Instance.saveAction += GoogleCloudSave;
+        // The cloud manager calls these when it loads or saves; on iOS the iCloud pair stands in.
+        if (Application.platform == RuntimePlatform.IPhonePlayer)
+        {
+            GoogleCloudManager.Instance.loadAction += ICloudLoad;
+            GoogleCloudManager.Instance.saveAction += ICloudSave;
+        }
+        else
+        {
+            GoogleCloudManager.Instance.loadAction += GoogleCloudLoad;
+            GoogleCloudManager.Instance.saveAction += GoogleCloudSave;
+        }
     }
     void GoogleCloudSave()
     {

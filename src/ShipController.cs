@@ -26,7 +26,7 @@ public class ShipController : MonoBehaviour
     private Island nearIsland;
     private List<Transform> lineList;
 
-    private GameObject formationbackObj;
+    [SerializeField] private GameObject formationbackObj;
 
 	[SerializeField]
 	Transform autoDriveArrowTrans;

@@ -1,0 +1,32 @@
+using UnityEngine;
+
+/// <summary>
+/// The camera rig: keeps its offset from the target it follows.
+/// </summary>
+public class FollowTarget : MonoBehaviour
+{
+    public static FollowTarget Instance;
+
+    [SerializeField]
+    private Vector3 offset;
+
+    private Transform target;
+
+    private void Awake()
+    {
+        Instance = this;
+    }
+
+    public void SetTarget(Transform target)
+    {
+        this.target = target;
+    }
+
+    private void LateUpdate()
+    {
+        if (target != null)
+        {
+            transform.position = target.position + offset;
+        }
+    }
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+/// <summary>
+/// A formation slot beside the flagship, shown in formation mode with the escort it holds.
+/// </summary>
+public class FormationPos : MonoBehaviour
+{
+    [HideInInspector] public int index;
+
+    [SerializeField]
+    private GameObject emptyObj;
+
+    public ShipSubController SubShip { get; private set; }
+
+    /// <summary>
+    /// Puts the slot on the Formation layer so formation mode can pick slots by raycast.
+    /// </summary>
+    public void SetLayer()
+    {
+        gameObject.layer = LayerMask.NameToLayer("Formation");
+    }
+
+    public void SetStatus(ShipSubController subShip)
+    {
+        SubShip = subShip;
+        emptyObj.SetActive(subShip == null);
+    }
+}
