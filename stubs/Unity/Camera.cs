@@ -1,0 +1,74 @@
+// Stand-in for the Unity engine (not Unity's code): Camera (projection maths only, no rendering).
+// The camera looks along its transform's forward; viewport (0,0) is bottom-left, (1,1) top-right;
+// screen points are viewport points times the screen size.
+using System;
+
+namespace UnityEngine
+{
+    public class Camera : Behaviour
+    {
+        public bool orthographic { get; set; }
+        public float orthographicSize { get; set; } = 5f;
+        public float fieldOfView { get; set; } = 60f;
+        public float nearClipPlane { get; set; } = 0.3f;
+        public float farClipPlane { get; set; } = 1000f;
+        public float depth { get; set; }
+        public int cullingMask { get; set; } = -1;
+        public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
+
+        public float aspect => Screen.height > 0 ? Screen.width / (float)Screen.height : 1f;
+        public int pixelWidth => Screen.width;
+        public int pixelHeight => Screen.height;
+
+        // The first enabled camera on an active scene object tagged "MainCamera".
+        public static Camera main
+        {
+            get
+            {
+                foreach (var go in Engine.objects.ToArray())
+                {
+                    if (go.destroyed || !go.CompareTag("MainCamera") || !go.IsInScene || !go.activeInHierarchy) continue;
+                    foreach (var c in go.components)
+                        if (c is Camera cam && !cam.destroyed && cam.enabled) return cam;
+                }
+                return null;
+            }
+        }
+
+        // Half height of the view at camera-space depth z.
+        float HalfHeight(float z) => orthographic ? orthographicSize : z * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+
+        public Vector3 WorldToViewportPoint(Vector3 position)
+        {
+            var t = transform;
+            Vector3 local = Quaternion.Inverse(t.rotation) * (position - t.position);
+            float h = HalfHeight(local.z);
+            if (Math.Abs(h) < 1e-12f) return new Vector3(0.5f, 0.5f, local.z);
+            return new Vector3(0.5f + local.x / (2f * h * aspect), 0.5f + local.y / (2f * h), local.z);
+        }
+        public Vector3 ViewportToWorldPoint(Vector3 v)
+        {
+            float h = HalfHeight(v.z);
+            var local = new Vector3((v.x - 0.5f) * 2f * h * aspect, (v.y - 0.5f) * 2f * h, v.z);
+            return transform.position + transform.rotation * local;
+        }
+        public Vector3 WorldToScreenPoint(Vector3 position)
+        {
+            var v = WorldToViewportPoint(position);
+            return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
+        }
+        public Vector3 ScreenToWorldPoint(Vector3 p) =>
+            ViewportToWorldPoint(new Vector3(p.x / Math.Max(1, pixelWidth), p.y / Math.Max(1, pixelHeight), p.z));
+        public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3(p.x / Math.Max(1, pixelWidth), p.y / Math.Max(1, pixelHeight), p.z);
+        public Vector3 ViewportToScreenPoint(Vector3 v) => new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
+
+        // Orthographic: from the near plane along forward. Perspective: from the near plane away from the eye.
+        public Ray ViewportPointToRay(Vector3 v)
+        {
+            Vector3 origin = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
+            if (orthographic) return new Ray(origin, transform.forward);
+            return new Ray(origin, origin - transform.position);
+        }
+        public Ray ScreenPointToRay(Vector3 p) => ViewportPointToRay(ScreenToViewportPoint(p));
+    }
+}

@@ -1,0 +1,115 @@
+// Stand-in for the Unity engine (not Unity's code): Component, Behaviour, MonoBehaviour.
+using System;
+using System.Collections;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        internal GameObject _go;
+
+        public GameObject gameObject => _go;
+        public Transform transform => _go?._transform;
+        public string tag { get => _go.tag; set => _go.tag = value; }
+        internal override string GetName() => _go != null ? _go.name : base.GetName();
+        internal override void SetName(string v) { if (_go != null) _go.name = v; else base.SetName(v); }
+        public bool CompareTag(string t) => _go.CompareTag(t);
+
+        public Component GetComponent(Type type) => _go.GetComponent(type);
+        public T GetComponent<T>() => _go.GetComponent<T>();
+        public bool TryGetComponent<T>(out T component) => _go.TryGetComponent(out component);
+        public T[] GetComponents<T>() => _go.GetComponents<T>();
+        public T GetComponentInChildren<T>(bool includeInactive = false) => _go.GetComponentInChildren<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _go.GetComponentsInChildren<T>(includeInactive);
+        public T GetComponentInParent<T>(bool includeInactive = false) => _go.GetComponentInParent<T>(includeInactive);
+        public T[] GetComponentsInParent<T>(bool includeInactive = false) => _go.GetComponentsInParent<T>(includeInactive);
+        public void SendMessage(string methodName) => _go.SendMessage(methodName);
+        public void SendMessage(string methodName, object value) => _go.SendMessage(methodName, value);
+        public void SendMessage(string methodName, object value, SendMessageOptions options) => _go.SendMessage(methodName, value, options);
+        public void SendMessage(string methodName, SendMessageOptions options) => _go.SendMessage(methodName, options);
+        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
+            _go.BroadcastMessage(methodName, value, options);
+    }
+
+    public class Behaviour : Component
+    {
+        internal bool _enabled = true;
+        // Toggling a MonoBehaviour on an active object calls OnEnable / OnDisable.
+        public bool enabled
+        {
+            get => _enabled;
+            set
+            {
+                if (_enabled == value) return;
+                _enabled = value;
+                if (this is MonoBehaviour mb) Engine.Refresh(mb);
+            }
+        }
+        public bool isActiveAndEnabled => _enabled && _go != null && _go.activeInHierarchy;
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
+        // Lifecycle state kept by the engine loop.
+        [NonSerialized] internal bool awoken, onEnabled, started, startQueued;
+
+        public static void print(object message) => Debug.Log(message);
+
+        // --- Coroutines ---
+        public Coroutine StartCoroutine(IEnumerator routine) => StartRoutine(routine, null);
+        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            var m = Engine.FindMethod(GetType(), methodName, value != null ? 1 : -1);
+            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
+            {
+                Debug.LogError($"Coroutine '{methodName}' couldn't be started!");
+                return null;
+            }
+            if (!CanStart()) return null;
+            var args = m.GetParameters().Length == 1 ? new[] { value } : null;
+            var routine = (IEnumerator)m.Invoke(this, BindingFlags.DoNotWrapExceptions, null, args, null);
+            return StartRoutine(routine, methodName);
+        }
+        bool CanStart()
+        {
+            if (destroyed) return false;
+            if (!_go.activeInHierarchy || !_go.IsInScene)
+            {
+                Debug.LogWarning($"Coroutine couldn't be started because the the game object '{name}' is inactive!");
+                return false;
+            }
+            return true;
+        }
+        internal Coroutine StartRoutine(IEnumerator routine, string methodName)
+        {
+            if (routine == null) throw new NullReferenceException("routine is null");
+            if (!CanStart()) return null;
+            var c = new Coroutine { owner = this, routine = routine, methodName = methodName };
+            Coroutines.Start(c);
+            return c;
+        }
+        public void StopCoroutine(string methodName) => Coroutines.Stop(this, c => c.methodName == methodName);
+        public void StopCoroutine(IEnumerator routine) { if (routine != null) Coroutines.Stop(this, c => c.routine == routine); }
+        public void StopCoroutine(Coroutine routine) { if (routine != null) Coroutines.Stop(this, c => c == routine); }
+        public void StopAllCoroutines() => Coroutines.Stop(this, c => true);
+
+        // --- Invoke (scaled time) ---
+        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1f);
+        public void InvokeRepeating(string methodName, float time, float repeatRate)
+        {
+            var m = Engine.FindMethod(GetType(), methodName, 0);
+            if (m == null) { Debug.LogError($"Trying to Invoke method: {GetType().Name}.{methodName} couldn't be called."); return; }
+            Engine.invokes.Add(new Engine.InvokeEntry
+            {
+                owner = this, name = methodName, method = m, frame = Time.frameCount,
+                at = Time.timeAsDouble + Math.Max(0f, time), repeat = repeatRate
+            });
+        }
+        public void CancelInvoke() => Engine.invokes.RemoveAll(e => e.owner == (object)this);
+        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(e => e.owner == (object)this && e.name == methodName);
+        public bool IsInvoking() => Engine.invokes.Exists(e => e.owner == (object)this);
+        public bool IsInvoking(string methodName) => Engine.invokes.Exists(e => e.owner == (object)this && e.name == methodName);
+    }
+}

@@ -1,0 +1,147 @@
+// Stand-in for the Unity engine (not Unity's code): Object, ScriptableObject and the script attributes.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        static int nextId;
+        int id = ++nextId;
+        string objName = "";
+        internal bool destroyed;
+        internal bool dontDestroyOnLoad;
+
+        public string name { get => GetName(); set => SetName(value); }
+        internal virtual string GetName() => objName;
+        internal virtual void SetName(string v) => objName = v ?? "";
+        public int GetInstanceID() => id;
+        public override string ToString() => $"{name} ({GetType().FullName})";
+        public override bool Equals(object other) => ReferenceEquals(this, other);
+        public override int GetHashCode() => id;
+
+        // A destroyed object compares equal to null.
+        public static bool operator ==(Object a, Object b)
+        {
+            bool an = a is null, bn = b is null;
+            if (an && bn) return true;
+            if (an) return b.destroyed;
+            if (bn) return a.destroyed;
+            return ReferenceEquals(a, b);
+        }
+        public static bool operator !=(Object a, Object b) => !(a == b);
+        public static implicit operator bool(Object o) => !(o is null) && !o.destroyed;
+
+        internal Object ShallowCopy()
+        {
+            var c = (Object)MemberwiseClone();
+            c.id = ++nextId;
+            c.destroyed = false;
+            c.dontDestroyOnLoad = false;
+            return c;
+        }
+
+        // --- Instantiate ---
+        public static Object Instantiate(Object original) => Cloner.Instantiate(original, null, false, null, null);
+        public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent, false, null, null);
+        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) =>
+            Cloner.Instantiate(original, parent, instantiateInWorldSpace, null, null);
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
+            Cloner.Instantiate(original, null, true, position, rotation);
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) =>
+            Cloner.Instantiate(original, parent, true, position, rotation);
+        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
+            (T)Instantiate((Object)original, parent, worldPositionStays);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
+            (T)Instantiate((Object)original, position, rotation);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
+            (T)Instantiate((Object)original, position, rotation, parent);
+
+        // --- Destroy: deferred to the end of the frame (or t seconds of scaled time later) ---
+        public static void Destroy(Object obj) => Destroy(obj, 0f);
+        public static void Destroy(Object obj, float t)
+        {
+            if (obj is null || obj.destroyed) return;
+            Engine.pendingDestroy.Add((obj, Time.timeAsDouble + Math.Max(0f, t)));
+        }
+        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
+        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Engine.DestroyNow(obj);
+        // Only a mark: Engine.Reset destroys these objects too.
+        public static void DontDestroyOnLoad(Object target)
+        {
+            if (target is Component c) target = c.gameObject;
+            if (!(target is null)) target.dontDestroyOnLoad = true;
+        }
+
+        // --- Find: scene objects only (prefab assets are ignored) ---
+        public static T FindObjectOfType<T>() where T : Object => FindObjectOfType<T>(false);
+        public static T FindObjectOfType<T>(bool includeInactive) where T : Object =>
+            (T)FindObjectOfType(typeof(T), includeInactive);
+        public static Object FindObjectOfType(Type type) => FindObjectOfType(type, false);
+        public static Object FindObjectOfType(Type type, bool includeInactive)
+        {
+            foreach (var o in FindAll(type, includeInactive)) return o;
+            return null;
+        }
+        public static T[] FindObjectsOfType<T>() where T : Object => FindObjectsOfType<T>(false);
+        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
+        {
+            var list = new List<T>();
+            foreach (var o in FindAll(typeof(T), includeInactive)) list.Add((T)o);
+            return list.ToArray();
+        }
+        public static Object[] FindObjectsOfType(Type type) => new List<Object>(FindAll(type, false)).ToArray();
+
+        static IEnumerable<Object> FindAll(Type type, bool includeInactive)
+        {
+            foreach (var go in Engine.objects.ToArray())
+            {
+                if (go.destroyed || !go.IsInScene || (!includeInactive && !go.activeInHierarchy)) continue;
+                if (type.IsInstanceOfType(go)) yield return go;
+                foreach (var c in go.components.ToArray())
+                    if (!c.destroyed && type.IsInstanceOfType(c)) yield return c;
+            }
+        }
+    }
+
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            var so = (ScriptableObject)Activator.CreateInstance(type, true);
+            so.name = "";
+            return so;
+        }
+    }
+
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public class HeaderAttribute : Attribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
+    [AttributeUsage(AttributeTargets.Field)]
+    public class TooltipAttribute : Attribute { public readonly string tooltip; public TooltipAttribute(string tooltip) { this.tooltip = tooltip; } }
+    [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
+    public class SpaceAttribute : Attribute { public readonly float height; public SpaceAttribute(float height = 8) { this.height = height; } }
+    [AttributeUsage(AttributeTargets.Field)]
+    public class RangeAttribute : Attribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
+    [AttributeUsage(AttributeTargets.Field)]
+    public class TextAreaAttribute : Attribute
+    {
+        public readonly int minLines, maxLines;
+        public TextAreaAttribute() : this(3, 3) { }
+        public TextAreaAttribute(int minLines, int maxLines) { this.minLines = minLines; this.maxLines = maxLines; }
+    }
+    [AttributeUsage(AttributeTargets.Class, Inherited = true)] public sealed class DisallowMultipleComponent : Attribute { }
+    // AddComponent adds the required components first when they are missing.
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
+    public sealed class RequireComponent : Attribute
+    {
+        public Type m_Type0, m_Type1, m_Type2;
+        public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2) : this(requiredComponent) { m_Type1 = requiredComponent2; }
+        public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) : this(requiredComponent, requiredComponent2) { m_Type2 = requiredComponent3; }
+    }
+}

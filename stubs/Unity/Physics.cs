@@ -1,0 +1,307 @@
+// Stand-in for the Unity engine (not Unity's code): layers, rays, colliders, Physics.Raycast,
+// Rigidbody and Collision. Only ray casts against box and sphere colliders (boxes are axis-aligned:
+// rotation is ignored) and rigidbody motion from velocity and forces exist. There is no gravity,
+// no collision simulation and no triggers: the host sends OnCollisionEnter / OnTriggerEnter itself
+// through SendMessage.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct LayerMask
+    {
+        public int value;
+        public static implicit operator int(LayerMask m) => m.value;
+        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
+
+        static readonly Dictionary<string, int> custom = new Dictionary<string, int>();
+        static readonly string[] builtIn = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
+        internal static void Clear() => custom.Clear();
+
+        // Names other than the built-in ones get the next free index from 8 up (kept until Reset).
+        public static int NameToLayer(string layerName)
+        {
+            if (string.IsNullOrEmpty(layerName)) return -1;
+            int i = Array.IndexOf(builtIn, layerName);
+            if (i >= 0) return i;
+            if (custom.TryGetValue(layerName, out i)) return i;
+            if (custom.Count >= 24) return -1;
+            i = 8 + custom.Count;
+            custom[layerName] = i;
+            return i;
+        }
+        public static string LayerToName(int layer)
+        {
+            if (layer >= 0 && layer < builtIn.Length && builtIn[layer] != null) return builtIn[layer];
+            foreach (var kv in custom) if (kv.Value == layer) return kv.Key;
+            return "";
+        }
+        public static int GetMask(params string[] layerNames)
+        {
+            int m = 0;
+            foreach (var n in layerNames) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; }
+            return m;
+        }
+    }
+
+    public struct Ray
+    {
+        Vector3 o, d;
+        public Ray(Vector3 origin, Vector3 direction) { o = origin; d = direction.normalized; }
+        public Vector3 origin { get => o; set => o = value; }
+        public Vector3 direction { get => d; set => d = value.normalized; }
+        public Vector3 GetPoint(float distance) => o + d * distance;
+        public override string ToString() => $"Origin: {o}, Dir: {d}";
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public Collider collider { get; internal set; }
+        public Transform transform => collider != null ? collider.transform : null;
+        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
+    }
+
+    [Serializable]
+    public struct Bounds
+    {
+        public Vector3 center;
+        public Vector3 extents;
+        public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
+        public Vector3 size { get => extents * 2f; set => extents = value * 0.5f; }
+        public Vector3 min => center - extents;
+        public Vector3 max => center + extents;
+        public bool Contains(Vector3 p) =>
+            p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
+        public bool Intersects(Bounds b) =>
+            min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
+        public void Encapsulate(Vector3 p) { var lo = Vector3.Min(min, p); var hi = Vector3.Max(max, p); center = (lo + hi) * 0.5f; extents = (hi - lo) * 0.5f; }
+        public override string ToString() => $"Center: {center}, Extents: {extents}";
+    }
+
+    public abstract class Collider : Component
+    {
+        internal bool _enabled = true;
+        public bool enabled { get => _enabled; set => _enabled = value; }
+        public bool isTrigger { get; set; }
+        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>(true);
+        public abstract Bounds bounds { get; }
+        // Distance along the (normalized) ray, or -1.
+        internal abstract float Cast(Ray ray, out Vector3 normal);
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
+        public override Bounds bounds
+        {
+            get
+            {
+                Vector3 s = Vector3.Scale(size, transform.lossyScale);
+                return new Bounds(transform.TransformPoint(center), new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
+            }
+        }
+        internal override float Cast(Ray ray, out Vector3 normal)
+        {
+            Bounds b = bounds;
+            normal = -ray.direction;
+            if (b.Contains(ray.origin)) return 0f;
+            float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
+            int axis = -1;
+            for (int i = 0; i < 3; i++)
+            {
+                float o = ray.origin[i], d = ray.direction[i], lo = b.min[i], hi = b.max[i];
+                if (Math.Abs(d) < 1e-12f) { if (o < lo || o > hi) return -1; continue; }
+                float t1 = (lo - o) / d, t2 = (hi - o) / d;
+                if (t1 > t2) (t1, t2) = (t2, t1);
+                if (t1 > tmin) { tmin = t1; axis = i; }
+                tmax = Math.Min(tmax, t2);
+                if (tmin > tmax) return -1;
+            }
+            if (tmin < 0 || axis < 0) return -1;
+            var n = Vector3.zero;
+            n[axis] = ray.direction[axis] > 0 ? -1 : 1;
+            normal = n;
+            return tmin;
+        }
+    }
+
+    public class SphereCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+        float WorldRadius { get { var s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); } }
+        public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.one * 2f * WorldRadius);
+        internal override float Cast(Ray ray, out Vector3 normal)
+        {
+            Vector3 c = transform.TransformPoint(center), oc = ray.origin - c;
+            float r = WorldRadius;
+            normal = -ray.direction;
+            if (oc.sqrMagnitude <= r * r) return 0f;
+            float b = Vector3.Dot(oc, ray.direction), disc = b * b - (oc.sqrMagnitude - r * r);
+            if (disc < 0) return -1;
+            float t = -b - (float)Math.Sqrt(disc);
+            if (t < 0) return -1;
+            normal = (ray.GetPoint(t) - c).normalized;
+            return t;
+        }
+    }
+
+    public static class Physics
+    {
+        public const int IgnoreRaycastLayer = 1 << 2;
+        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
+        public const int AllLayers = ~0;
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
+            Raycast(new Ray(origin, direction), out _, maxDistance, layerMask);
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
+            Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
+        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
+            Raycast(ray, out _, maxDistance, layerMask);
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            var hits = Cast(ray, maxDistance, layerMask);
+            hitInfo = hits.Count > 0 ? hits[0] : default;
+            return hits.Count > 0;
+        }
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
+            Cast(ray, maxDistance, layerMask).ToArray();
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
+            RaycastAll(new Ray(origin, direction), maxDistance, layerMask);
+
+        // Enabled colliders of active scene objects whose layer is in the mask, nearest first.
+        static List<RaycastHit> Cast(Ray ray, float maxDistance, int layerMask)
+        {
+            var hits = new List<RaycastHit>();
+            if (ray.direction.sqrMagnitude < 1e-12f) return hits;
+            foreach (var go in Engine.objects.ToArray())
+            {
+                if (go.destroyed || (layerMask & (1 << go.layer)) == 0 || !go.activeInHierarchy || !go.IsInScene) continue;
+                foreach (var c in go.components)
+                {
+                    if (!(c is Collider col) || col.destroyed || !col._enabled) continue;
+                    float d = col.Cast(ray, out var n);
+                    if (d < 0 || d > maxDistance) continue;
+                    hits.Add(new RaycastHit { point = ray.GetPoint(d), normal = n, distance = d, collider = col });
+                }
+            }
+            hits.Sort((a, b) => a.distance.CompareTo(b.distance));
+            return hits;
+        }
+    }
+
+    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+
+    [Flags]
+    public enum RigidbodyConstraints
+    {
+        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezePosition = 14,
+        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112, FreezeAll = 126
+    }
+
+    // Each fixed step (not kinematic): forces, drag (v *= 1 / (1 + drag * dt)), constraints, then the
+    // transform moves by velocity * dt and turns by angularVelocity (rad/s) * dt. No gravity.
+    // Torque is divided by the mass (no inertia tensor).
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity { get; set; }
+        public Vector3 angularVelocity { get; set; }
+        public float mass { get => _mass; set => _mass = Math.Max(1e-7f, value); }
+        float _mass = 1f;
+        public float drag { get; set; }
+        public float angularDrag { get; set; } = 0.05f;
+        public float maxAngularVelocity { get; set; } = 7f;
+        public bool isKinematic { get; set; }
+        public bool useGravity { get; set; }
+        public RigidbodyConstraints constraints { get; set; }
+        public Vector3 position { get => transform.position; set => transform.position = value; }
+        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
+        [NonSerialized] Vector3 dv, dw;                  // pending velocity / angular velocity changes
+        [NonSerialized] Vector3? movePos;
+        [NonSerialized] Quaternion? moveRot;
+
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        {
+            float dt = Time.fixedDeltaTime;
+            dv += mode switch
+            {
+                ForceMode.Force => force * (dt / _mass),
+                ForceMode.Acceleration => force * dt,
+                ForceMode.Impulse => force / _mass,
+                _ => force
+            };
+        }
+        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
+        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(force), mode);
+        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
+        {
+            float dt = Time.fixedDeltaTime;
+            dw += mode switch
+            {
+                ForceMode.Force => torque * (dt / _mass),
+                ForceMode.Acceleration => torque * dt,
+                ForceMode.Impulse => torque / _mass,
+                _ => torque
+            };
+        }
+        public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddTorque(new Vector3(x, y, z), mode);
+        public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => AddTorque(transform.TransformDirection(torque), mode);
+        public void MovePosition(Vector3 position) => movePos = position;
+        public void MoveRotation(Quaternion rot) => moveRot = rot;
+        public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
+        public void WakeUp() { }
+
+        internal static void StepAll(float dt)
+        {
+            foreach (var go in Engine.objects.ToArray())
+            {
+                if (go.destroyed || !go.activeInHierarchy || !go.IsInScene) continue;
+                foreach (var c in go.components.ToArray())
+                    if (c is Rigidbody rb && !rb.destroyed) rb.Step(dt);
+            }
+        }
+
+        void Step(float dt)
+        {
+            if (movePos.HasValue) { transform.position = movePos.Value; movePos = null; }
+            if (moveRot.HasValue) { transform.rotation = moveRot.Value; moveRot = null; }
+            if (isKinematic) { dv = dw = Vector3.zero; return; }
+            Vector3 v = (velocity + dv) * (1f / (1f + drag * dt));
+            Vector3 w = (angularVelocity + dw) * (1f / (1f + angularDrag * dt));
+            dv = dw = Vector3.zero;
+            var k = constraints;
+            if ((k & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0;
+            if ((k & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
+            if ((k & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0;
+            if ((k & RigidbodyConstraints.FreezeRotationX) != 0) w.x = 0;
+            if ((k & RigidbodyConstraints.FreezeRotationY) != 0) w.y = 0;
+            if ((k & RigidbodyConstraints.FreezeRotationZ) != 0) w.z = 0;
+            if (w.magnitude > maxAngularVelocity) w = w.normalized * maxAngularVelocity;
+            velocity = v;
+            angularVelocity = w;
+            transform.position += v * dt;
+            float angle = w.magnitude * dt * Mathf.Rad2Deg;
+            if (angle > 0) transform.rotation = Quaternion.AngleAxis(angle, w) * transform.rotation;
+        }
+    }
+
+    // Built by the host to send OnCollisionEnter(Collision) through SendMessage.
+    public class Collision
+    {
+        public Collision(GameObject other, Vector3 relativeVelocity)
+        {
+            gameObject = other;
+            this.relativeVelocity = relativeVelocity;
+        }
+        public GameObject gameObject { get; }
+        public Vector3 relativeVelocity { get; }
+        public Transform transform => gameObject != null ? gameObject.transform : null;
+        public Collider collider => gameObject != null ? gameObject.GetComponent<Collider>() : null;
+        public Rigidbody rigidbody => gameObject != null ? gameObject.GetComponentInParent<Rigidbody>(true) : null;
+    }
+}
