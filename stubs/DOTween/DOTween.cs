@@ -11,14 +11,11 @@ using UnityEngine.UI;
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
-    public delegate T DOGetter<out T>();
-    public delegate void DOSetter<in T>(T value);
 
     public enum Ease
     {
         Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic,
-        InQuart, OutQuart, InOutQuart, InExpo, OutExpo, InOutExpo, InCirc, OutCirc, InOutCirc,
-        InElastic, OutElastic, InOutElastic, InBack, OutBack, InOutBack, InBounce, OutBounce, InOutBounce
+        InQuart, OutQuart, InOutQuart, InExpo, OutExpo, InOutExpo, InCirc, OutCirc, InOutCirc, InBack, OutBack, InOutBack
     }
     public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
     public enum LoopType { Restart, Yoyo, Incremental }
@@ -28,19 +25,16 @@ namespace DG.Tweening
         internal object target;
         internal float duration, delay, elapsed;
         internal Ease ease = Ease.Unset;
-        internal bool independent, killed, started, paused;
+        internal bool independent, killed, started;
         internal int loops = 1;
         internal LoopType loopType;
-        internal TweenCallback onComplete, onUpdate, onKill;
+        internal TweenCallback onComplete, onUpdate;
         internal abstract void Begin();
         internal abstract void Apply(float t);
 
         public void Kill(bool complete = false) => DOTween.KillTween(this, complete);
         public void Complete() => DOTween.KillTween(this, true);
         public bool IsActive() => !killed;
-        public bool IsPlaying() => !killed && !paused;
-        public void Pause() => paused = true;
-        public void Play() => paused = false;
     }
 
     public class Tweener : Tween
@@ -67,11 +61,6 @@ namespace DG.Tweening
             return t;
         }
 
-        public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) =>
-            Add(null, duration, () => { float a = getter(); return e => setter(Mathf.LerpUnclamped(a, endValue, e)); });
-        public static Tweener To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration) =>
-            Add(null, duration, () => { var a = getter(); return e => setter(Vector3.LerpUnclamped(a, endValue, e)); });
-
         public static int KillAll(bool complete = false)
         {
             int n = 0;
@@ -85,7 +74,6 @@ namespace DG.Tweening
                 if (!t.killed && Equals(t.target, target)) { KillTween(t, complete); n++; }
             return n;
         }
-        public static bool IsTweening(object target) => tweens.Exists(t => !t.killed && Equals(t.target, target));
 
         // complete = true: jump to the end value and run OnComplete.
         internal static void KillTween(Tween t, bool complete)
@@ -99,7 +87,6 @@ namespace DG.Tweening
                 t.Apply(EndFraction(t));
                 t.onComplete?.Invoke();
             }
-            t.onKill?.Invoke();
         }
 
         internal static void Clear() { foreach (var t in tweens) t.killed = true; tweens.Clear(); }
@@ -111,7 +98,7 @@ namespace DG.Tweening
         {
             foreach (var t in tweens.ToArray())
             {
-                if (t.killed || t.paused) continue;
+                if (t.killed) continue;
                 if (t.target is UnityEngine.Object o && o == null) { t.killed = true; tweens.Remove(t); continue; }
                 t.elapsed += t.independent ? Time.unscaledDeltaTime : Time.deltaTime;
                 if (t.elapsed < t.delay) continue;
@@ -124,7 +111,6 @@ namespace DG.Tweening
                     t.killed = true;
                     tweens.Remove(t);
                     t.onComplete?.Invoke();
-                    t.onKill?.Invoke();
                     continue;
                 }
                 float local = t.duration > 0 ? p % t.duration / t.duration : 1f;
@@ -143,10 +129,8 @@ namespace DG.Tweening
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
         public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween
         { t.loops = loops == 0 ? 1 : loops; t.loopType = loopType; return t; }
-        public static T SetTarget<T>(this T t, object target) where T : Tween { t.target = target; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween { t.onKill = action; return t; }
     }
 
     public static class ShortcutExtensions
@@ -155,22 +139,14 @@ namespace DG.Tweening
             DOTween.Add(target, duration, () => { float a = get(); return e => set(Mathf.LerpUnclamped(a, end, e)); });
         static Tweener Vec3(object target, Func<Vector3> get, Action<Vector3> set, Vector3 end, float duration) =>
             DOTween.Add(target, duration, () => { var a = get(); return e => set(Vector3.LerpUnclamped(a, end, e)); });
-        static Tweener Col(object target, Func<Color> get, Action<Color> set, Color end, float duration) =>
-            DOTween.Add(target, duration, () => { var a = get(); return e => set(Color.LerpUnclamped(a, end, e)); });
         static Color WithAlpha(Color c, float a) { c.a = a; return c; }
 
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration) =>
             Float(target, () => target.alpha, v => target.alpha = v, endValue, duration);
         public static Tweener DOFade(this Graphic target, float endValue, float duration) =>
             Float(target, () => target.color.a, v => target.color = WithAlpha(target.color, v), endValue, duration);
-        public static Tweener DOColor(this Graphic target, Color endValue, float duration) =>
-            Col(target, () => target.color, v => target.color = v, endValue, duration);
         public static Tweener DOFade(this Material target, float endValue, float duration) =>
             Float(target, () => target.color.a, v => target.color = WithAlpha(target.color, v), endValue, duration);
-        public static Tweener DOColor(this Material target, Color endValue, float duration) =>
-            Col(target, () => target.color, v => target.color = v, endValue, duration);
-        public static Tweener DOFade(this AudioSource target, float endValue, float duration) =>
-            Float(target, () => target.volume, v => target.volume = v, endValue, duration);
 
         public static Tweener DOScale(this Transform target, float endValue, float duration) => target.DOScale(Vector3.one * endValue, duration);
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration) =>
@@ -179,16 +155,6 @@ namespace DG.Tweening
             Vec3(target, () => target.position, v => target.position = v, endValue, duration);
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) =>
             Vec3(target, () => target.localPosition, v => target.localPosition = v, endValue, duration);
-        public static Tweener DOMoveX(this Transform target, float endValue, float duration, bool snapping = false) =>
-            Float(target, () => target.position.x, v => { var p = target.position; p.x = v; target.position = p; }, endValue, duration);
-        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false) =>
-            Float(target, () => target.position.y, v => { var p = target.position; p.y = v; target.position = p; }, endValue, duration);
-        public static Tweener DOMoveZ(this Transform target, float endValue, float duration, bool snapping = false) =>
-            Float(target, () => target.position.z, v => { var p = target.position; p.z = v; target.position = p; }, endValue, duration);
-        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false) =>
-            Float(target, () => target.localPosition.x, v => { var p = target.localPosition; p.x = v; target.localPosition = p; }, endValue, duration);
-        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false) =>
-            Float(target, () => target.localPosition.y, v => { var p = target.localPosition; p.y = v; target.localPosition = p; }, endValue, duration);
 
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>
             Rotate(target, false, endValue, duration, mode);
@@ -223,8 +189,6 @@ namespace DG.Tweening
             Float(target, () => target.anchoredPosition.x, v => { var p = target.anchoredPosition; p.x = v; target.anchoredPosition = p; }, endValue, duration);
         public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration, bool snapping = false) =>
             Float(target, () => target.anchoredPosition.y, v => { var p = target.anchoredPosition; p.y = v; target.anchoredPosition = p; }, endValue, duration);
-        public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration, bool snapping = false) =>
-            DOTween.Add(target, duration, () => { var a = target.sizeDelta; return e => target.sizeDelta = Vector2.LerpUnclamped(a, endValue, e); });
 
         // Kills every tween of this target; with complete = false no OnComplete runs.
         public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target, complete);
@@ -233,21 +197,12 @@ namespace DG.Tweening
 
     static class Easing
     {
-        const float C1 = 1.70158f, C2 = C1 * 1.525f, C3 = C1 + 1f, C4 = 2f * (float)Math.PI / 3f, C5 = 2f * (float)Math.PI / 4.5f;
+        const float C1 = 1.70158f, C2 = C1 * 1.525f, C3 = C1 + 1f;
 
         static float Pow(float x, float p) => (float)Math.Pow(x, p);
         static float Sin(float x) => (float)Math.Sin(x);
         static float Cos(float x) => (float)Math.Cos(x);
         static float Sqrt(float x) => (float)Math.Sqrt(Math.Max(0, x));
-        static float OutBounce(float x)
-        {
-            const float n = 7.5625f, d = 2.75f;
-            if (x < 1 / d) return n * x * x;
-            if (x < 2 / d) { x -= 1.5f / d; return n * x * x + 0.75f; }
-            if (x < 2.5 / d) { x -= 2.25f / d; return n * x * x + 0.9375f; }
-            x -= 2.625f / d; return n * x * x + 0.984375f;
-        }
-
         internal static float Evaluate(Ease e, float x)
         {
             const float PI = (float)Math.PI;
@@ -273,21 +228,12 @@ namespace DG.Tweening
                 case Ease.InCirc: return 1 - Sqrt(1 - x * x);
                 case Ease.OutCirc: return Sqrt(1 - (x - 1) * (x - 1));
                 case Ease.InOutCirc: return x < 0.5f ? (1 - Sqrt(1 - 4 * x * x)) / 2 : (Sqrt(1 - Pow(-2 * x + 2, 2)) + 1) / 2;
-                case Ease.InElastic: return x == 0 ? 0 : x == 1 ? 1 : -Pow(2, 10 * x - 10) * Sin((x * 10 - 10.75f) * C4);
-                case Ease.OutElastic: return x == 0 ? 0 : x == 1 ? 1 : Pow(2, -10 * x) * Sin((x * 10 - 0.75f) * C4) + 1;
-                case Ease.InOutElastic:
-                    return x == 0 ? 0 : x == 1 ? 1 : x < 0.5f
-                        ? -(Pow(2, 20 * x - 10) * Sin((20 * x - 11.125f) * C5)) / 2
-                        : Pow(2, -20 * x + 10) * Sin((20 * x - 11.125f) * C5) / 2 + 1;
                 case Ease.InBack: return C3 * x * x * x - C1 * x * x;
                 case Ease.OutBack: return 1 + C3 * Pow(x - 1, 3) + C1 * Pow(x - 1, 2);
                 case Ease.InOutBack:
                     return x < 0.5f
                         ? Pow(2 * x, 2) * ((C2 + 1) * 2 * x - C2) / 2
                         : (Pow(2 * x - 2, 2) * ((C2 + 1) * (x * 2 - 2) + C2) + 2) / 2;
-                case Ease.InBounce: return 1 - OutBounce(1 - x);
-                case Ease.OutBounce: return OutBounce(x);
-                case Ease.InOutBounce: return x < 0.5f ? (1 - OutBounce(1 - 2 * x)) / 2 : (1 + OutBounce(2 * x - 1)) / 2;
                 default: return 1 - (1 - x) * (1 - x);
             }
         }

@@ -23,13 +23,10 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false) => _go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>(bool includeInactive = false) => _go.GetComponentInParent<T>(includeInactive);
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => _go.GetComponentsInParent<T>(includeInactive);
         public void SendMessage(string methodName) => _go.SendMessage(methodName);
         public void SendMessage(string methodName, object value) => _go.SendMessage(methodName, value);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => _go.SendMessage(methodName, value, options);
         public void SendMessage(string methodName, SendMessageOptions options) => _go.SendMessage(methodName, options);
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) =>
-            _go.BroadcastMessage(methodName, value, options);
     }
 
     public class Behaviour : Component
@@ -53,8 +50,6 @@ namespace UnityEngine
     {
         // Lifecycle state kept by the engine loop.
         [NonSerialized] internal bool awoken, onEnabled, started, startQueued;
-
-        public static void print(object message) => Debug.Log(message);
 
         // --- Coroutines ---
         public Coroutine StartCoroutine(IEnumerator routine) => StartRoutine(routine, null);
@@ -96,20 +91,19 @@ namespace UnityEngine
         public void StopAllCoroutines() => Coroutines.Stop(this, c => true);
 
         // --- Invoke (scaled time) ---
-        public void Invoke(string methodName, float time) => InvokeRepeating(methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
+        public void Invoke(string methodName, float time)
         {
             var m = Engine.FindMethod(GetType(), methodName, 0);
             if (m == null) { Debug.LogError($"Trying to Invoke method: {GetType().Name}.{methodName} couldn't be called."); return; }
             Engine.invokes.Add(new Engine.InvokeEntry
             {
                 owner = this, name = methodName, method = m, frame = Time.frameCount,
-                at = Time.timeAsDouble + Math.Max(0f, time), repeat = repeatRate
+                at = Time.timeAsDouble + Math.Max(0f, time)
             });
         }
-        public void CancelInvoke() => Engine.invokes.RemoveAll(e => e.owner == (object)this);
-        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(e => e.owner == (object)this && e.name == methodName);
-        public bool IsInvoking() => Engine.invokes.Exists(e => e.owner == (object)this);
-        public bool IsInvoking(string methodName) => Engine.invokes.Exists(e => e.owner == (object)this && e.name == methodName);
+        public void CancelInvoke() => Engine.invokes.RemoveAll(e => ReferenceEquals(e.owner, this));
+        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(e => ReferenceEquals(e.owner, this) && e.name == methodName);
+        public bool IsInvoking() => Engine.invokes.Exists(e => ReferenceEquals(e.owner, this));
+        public bool IsInvoking(string methodName) => Engine.invokes.Exists(e => ReferenceEquals(e.owner, this) && e.name == methodName);
     }
 }

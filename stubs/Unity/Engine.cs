@@ -26,7 +26,7 @@ namespace UnityEngine
         internal class InvokeEntry
         {
             public MonoBehaviour owner; public string name; public MethodInfo method;
-            public double at; public float repeat; public int frame;
+            public double at; public int frame;
         }
 
         // Destroys every object (DontDestroyOnLoad ones too) as a scene unload would, then resets
@@ -39,7 +39,8 @@ namespace UnityEngine
                 try { DestroyNow(g); }
                 catch (Exception e) { Debug.LogException(e); }
             }
-            foreach (var g in objects) g.destroyed = true;
+            // Objects made during the teardown go too, without callbacks.
+            foreach (var g in objects) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
             objects.Clear(); behaviours.Clear(); pendingStart.Clear(); pendingDestroy.Clear(); invokes.Clear();
             Coroutines.Clear();
             DG.Tweening.DOTween.Clear();
@@ -130,7 +131,7 @@ namespace UnityEngine
                 if (!invokes.Contains(e)) continue;
                 if (e.owner.destroyed) { invokes.Remove(e); continue; }
                 if (Time.frameCount <= e.frame || Time.timeAsDouble < e.at - 1e-9) continue;
-                if (e.repeat > 0) e.at += e.repeat; else invokes.Remove(e);
+                invokes.Remove(e);
                 Call(e.owner, e.method);
             }
         }

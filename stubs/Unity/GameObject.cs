@@ -3,7 +3,6 @@
 // its components get no lifecycle calls and the Find functions skip it).
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -141,14 +140,8 @@ namespace UnityEngine
             return null;
         }
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-        public Component GetComponent(string type)
-        {
-            foreach (var c in components) if (!c.destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
         public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T[] GetComponents<T>() => Collect<T>(false, true, false).ToArray();
-        public Component[] GetComponents(Type type) => GetComponents<Component>().FindAll(type);
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             var l = Collect<T>(true, includeInactive, true);
@@ -164,13 +157,6 @@ namespace UnityEngine
                 if (c != null) return c;
             }
             return default;
-        }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var l = new List<T>();
-            for (var t = _transform; t != null; t = t._parent)
-                if (includeInactive || t._go.activeInHierarchy) l.AddRange(t._go.GetComponents<T>());
-            return l.ToArray();
         }
         List<T> Collect<T>(bool children, bool includeInactive, bool firstOnly)
         {
@@ -203,33 +189,10 @@ namespace UnityEngine
             if (!found && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError($"SendMessage {methodName} has no receiver!");
         }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            bool found = false;
-            foreach (var g in Engine.Tree(this))
-                foreach (var c in g.components.ToArray())
-                    if (c is MonoBehaviour mb && !mb.destroyed) found |= Engine.CallMessage(mb, methodName, value);
-            if (!found && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError($"BroadcastMessage {methodName} has no receiver!");
-        }
 
         // --- Find: active scene objects ---
-        public static GameObject Find(string name)
-        {
-            if (name == null) return null;
-            string first = name.TrimStart('/'), rest = null;
-            int slash = first.IndexOf('/');
-            if (slash >= 0) { rest = first.Substring(slash + 1); first = first.Substring(0, slash); }
-            foreach (var go in Engine.objects.ToArray())
-            {
-                if (go.destroyed || go.name != first || !go.IsInScene || !go.activeInHierarchy) continue;
-                if (rest == null) return go;
-                if (go._transform._parent != null) continue;
-                var t = go._transform.Find(rest);
-                if (t != null && t._go.activeInHierarchy) return t._go;
-            }
-            return null;
-        }
+        public static GameObject Find(string name) =>
+            Engine.objects.Find(g => !g.destroyed && g.name == name && g.IsInScene && g.activeInHierarchy);
         public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
         public static GameObject FindGameObjectWithTag(string tag)
         {
@@ -238,10 +201,5 @@ namespace UnityEngine
         }
         public static GameObject[] FindGameObjectsWithTag(string tag) =>
             Engine.objects.FindAll(g => !g.destroyed && g._tag == tag && g.IsInScene && g.activeInHierarchy).ToArray();
-    }
-
-    static class ComponentArrayExt
-    {
-        public static Component[] FindAll(this Component[] a, Type t) => Array.FindAll(a, c => t.IsInstanceOfType(c));
     }
 }

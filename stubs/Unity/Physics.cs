@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (not Unity's code): layers, rays, colliders, Physics.Raycast,
-// Rigidbody and Collision. Only ray casts against box and sphere colliders (boxes are axis-aligned:
-// rotation is ignored) and rigidbody motion from velocity and forces exist. There is no gravity,
+// Rigidbody and Collision. Only ray casts against box colliders (axis-aligned boxes: rotation is
+// ignored) and rigidbody motion from velocity and forces exist. There is no gravity,
 // no collision simulation and no triggers: the host sends OnCollisionEnter / OnTriggerEnter itself
 // through SendMessage.
 using System;
@@ -76,10 +76,6 @@ namespace UnityEngine
         public Vector3 max => center + extents;
         public bool Contains(Vector3 p) =>
             p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
-        public bool Intersects(Bounds b) =>
-            min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
-        public void Encapsulate(Vector3 p) { var lo = Vector3.Min(min, p); var hi = Vector3.Max(max, p); center = (lo + hi) * 0.5f; extents = (hi - lo) * 0.5f; }
-        public override string ToString() => $"Center: {center}, Extents: {extents}";
     }
 
     public abstract class Collider : Component
@@ -130,27 +126,6 @@ namespace UnityEngine
         }
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        float WorldRadius { get { var s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); } }
-        public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.one * 2f * WorldRadius);
-        internal override float Cast(Ray ray, out Vector3 normal)
-        {
-            Vector3 c = transform.TransformPoint(center), oc = ray.origin - c;
-            float r = WorldRadius;
-            normal = -ray.direction;
-            if (oc.sqrMagnitude <= r * r) return 0f;
-            float b = Vector3.Dot(oc, ray.direction), disc = b * b - (oc.sqrMagnitude - r * r);
-            if (disc < 0) return -1;
-            float t = -b - (float)Math.Sqrt(disc);
-            if (t < 0) return -1;
-            normal = (ray.GetPoint(t) - c).normalized;
-            return t;
-        }
-    }
-
     public static class Physics
     {
         public const int IgnoreRaycastLayer = 1 << 2;
@@ -169,10 +144,6 @@ namespace UnityEngine
             hitInfo = hits.Count > 0 ? hits[0] : default;
             return hits.Count > 0;
         }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
-            Cast(ray, maxDistance, layerMask).ToArray();
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
-            RaycastAll(new Ray(origin, direction), maxDistance, layerMask);
 
         // Enabled colliders of active scene objects whose layer is in the mask, nearest first.
         static List<RaycastHit> Cast(Ray ray, float maxDistance, int layerMask)
@@ -236,7 +207,6 @@ namespace UnityEngine
                 _ => force
             };
         }
-        public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
         public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(force), mode);
         public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
         {
@@ -249,12 +219,8 @@ namespace UnityEngine
                 _ => torque
             };
         }
-        public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddTorque(new Vector3(x, y, z), mode);
-        public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => AddTorque(transform.TransformDirection(torque), mode);
         public void MovePosition(Vector3 position) => movePos = position;
         public void MoveRotation(Quaternion rot) => moveRot = rot;
-        public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-        public void WakeUp() { }
 
         internal static void StepAll(float dt)
         {

@@ -27,14 +27,6 @@ namespace UnityEngine
             }
         }
         public void Normalize() => this = normalized;
-        public void Set(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
-        public void ToAngleAxis(out float angle, out Vector3 axis)
-        {
-            var q = normalized;
-            angle = 2f * (float)Math.Acos(Math.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
-            float s = (float)Math.Sqrt(Math.Max(0, 1 - q.w * q.w));
-            axis = s < 1e-6f ? Vector3.right : new Vector3(q.x / s, q.y / s, q.z / s);
-        }
 
         public static Quaternion AngleAxis(float angle, Vector3 axis)
         {
@@ -77,34 +69,6 @@ namespace UnityEngine
             return (float)d;
         }
 
-        // Rotation matrix with columns (right, up, forward) to quaternion.
-        static Quaternion FromBasis(Vector3 r, Vector3 u, Vector3 f)
-        {
-            double m00 = r.x, m10 = r.y, m20 = r.z, m01 = u.x, m11 = u.y, m21 = u.z, m02 = f.x, m12 = f.y, m22 = f.z;
-            double tr = m00 + m11 + m22, qx, qy, qz, qw;
-            if (tr > 0)
-            {
-                double s = Math.Sqrt(tr + 1.0) * 2;
-                qw = 0.25 * s; qx = (m21 - m12) / s; qy = (m02 - m20) / s; qz = (m10 - m01) / s;
-            }
-            else if (m00 > m11 && m00 > m22)
-            {
-                double s = Math.Sqrt(1.0 + m00 - m11 - m22) * 2;
-                qw = (m21 - m12) / s; qx = 0.25 * s; qy = (m01 + m10) / s; qz = (m02 + m20) / s;
-            }
-            else if (m11 > m22)
-            {
-                double s = Math.Sqrt(1.0 + m11 - m00 - m22) * 2;
-                qw = (m02 - m20) / s; qx = (m01 + m10) / s; qy = 0.25 * s; qz = (m12 + m21) / s;
-            }
-            else
-            {
-                double s = Math.Sqrt(1.0 + m22 - m00 - m11) * 2;
-                qw = (m10 - m01) / s; qx = (m02 + m20) / s; qy = (m12 + m21) / s; qz = 0.25 * s;
-            }
-            return new Quaternion((float)qx, (float)qy, (float)qz, (float)qw).normalized;
-        }
-
         public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
@@ -112,8 +76,10 @@ namespace UnityEngine
             Vector3 f = forward.normalized;
             Vector3 r = Vector3.Cross(upwards, f);
             if (r.sqrMagnitude < 1e-12f) return FromToRotation(Vector3.forward, f);
-            r = r.normalized;
-            return FromBasis(r, Vector3.Cross(f, r), f);
+            // Turn forward onto f, then roll about f until up matches.
+            Quaternion q = FromToRotation(Vector3.forward, f);
+            Vector3 wantUp = Vector3.Cross(f, r.normalized);
+            return AngleAxis(Vector3.SignedAngle(q * Vector3.up, wantUp, f), f) * q;
         }
         public static Quaternion FromToRotation(Vector3 from, Vector3 to)
         {

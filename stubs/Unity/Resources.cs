@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (not Unity's code): Resources, placeholders for art assets,
-// AudioSource (timing only, no sound) and Renderer (holds materials, draws nothing).
+// AudioSource (timing only, no sound).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -47,7 +47,6 @@ namespace UnityEngine
             loaded[path] = so;
             return so;
         }
-        public static void UnloadAsset(Object asset) { }
     }
 
     public class Texture : Object
@@ -99,6 +98,7 @@ namespace UnityEngine
 
     // isPlaying: true after Play until Stop, Pause or until the clip's length of scaled time has
     // passed (a clip of length 0 plays for the frame of Play); a looping source plays until stopped.
+// Pause stops the clip (there is no UnPause).
     public class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
@@ -108,7 +108,7 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool mute { get; set; }
         [NonSerialized] bool playing;
-        [NonSerialized] double startTime, pausedAt;
+        [NonSerialized] double startTime;
         [NonSerialized] int startFrame;
         [NonSerialized] double oneShotEnd = -1;
         [NonSerialized] int oneShotFrame = -1;
@@ -125,16 +125,14 @@ namespace UnityEngine
                 return main || shot;
             }
         }
-        public float time => playing && clip != null ? (float)((Now - startTime) % Math.Max(1e-6, Length)) : 0f;
 
         public void Play()
         {
             if (!isActiveAndEnabled) return;
-            playing = true; startTime = Now; startFrame = Time.frameCount; pausedAt = -1;
+            playing = true; startTime = Now; startFrame = Time.frameCount;
         }
-        public void Stop() { playing = false; oneShotEnd = -1; oneShotFrame = -1; pausedAt = -1; }
-        public void Pause() { if (playing) { pausedAt = Now - startTime; playing = false; } }
-        public void UnPause() { if (pausedAt >= 0) { playing = true; startTime = Now - pausedAt; pausedAt = -1; } }
+        public void Stop() { playing = false; oneShotEnd = -1; oneShotFrame = -1; }
+        public void Pause() => playing = false;
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
@@ -143,17 +141,4 @@ namespace UnityEngine
             oneShotEnd = Math.Max(oneShotEnd, Now + clip.length);
         }
     }
-
-    public class Renderer : Component
-    {
-        internal bool _enabled = true;
-        public bool enabled { get => _enabled; set => _enabled = value; }
-        public Material sharedMaterial { get => sharedMaterials.Length > 0 ? sharedMaterials[0] : null; set => sharedMaterials = new[] { value }; }
-        public Material[] sharedMaterials { get; set; } = new Material[1];
-        public Material material { get => sharedMaterial; set => sharedMaterial = value; }
-        public Material[] materials { get => sharedMaterials; set => sharedMaterials = value; }
-        public Bounds bounds => new Bounds(transform.position, Vector3.zero);
-    }
-    public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
 }

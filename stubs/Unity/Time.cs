@@ -28,18 +28,14 @@ namespace UnityEngine
         // Inside a fixed step (FixedUpdate, WaitForFixedUpdate) deltaTime is fixedDeltaTime.
         public static float deltaTime => inFixedStep ? fixedDt : dt * scale;
         public static float unscaledDeltaTime => inFixedStep ? fixedUnscaledDeltaTime : dt;
-        public static float smoothDeltaTime => deltaTime;
         public static float fixedDeltaTime { get => fixedDt; set => fixedDt = Math.Max(0.0001f, value); }
         public static float fixedUnscaledDeltaTime => scale > 0 ? fixedDt / scale : fixedDt;
         public static float timeScale { get => scale; set => scale = Math.Max(0f, value); }
         public static float time => (float)now;
         public static double timeAsDouble => now;
         public static float unscaledTime => (float)unscaledNow;
-        public static double unscaledTimeAsDouble => unscaledNow;
         public static float realtimeSinceStartup => (float)unscaledNow;
         public static double realtimeSinceStartupAsDouble => unscaledNow;
-        public static float timeSinceLevelLoad => (float)now;
-        public static float maximumDeltaTime { get; set; } = 0.3333333f; // stored only
         public static int frameCount { get; private set; }
     }
 
@@ -62,13 +58,10 @@ namespace UnityEngine
         public static float dpi { get; set; }
         public static ScreenOrientation orientation { get; set; }
         public static int sleepTimeout { get; set; }
-        public static bool fullScreen { get; set; }
-        public static Rect safeArea => new Rect(0, 0, width, height);
-        public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; fullScreen = fullscreen; }
         internal static void Reset()
         {
             width = 1080; height = 1920; dpi = 420; orientation = ScreenOrientation.Portrait;
-            sleepTimeout = SleepTimeout.SystemSetting; fullScreen = true;
+            sleepTimeout = SleepTimeout.SystemSetting;
         }
         static Screen() => Reset();
     }
@@ -79,26 +72,21 @@ namespace UnityEngine
         Android = 11, LinuxPlayer = 13, LinuxEditor = 16
     }
 
-    public enum SystemLanguage { Chinese = 6, English = 10, French = 14, German = 15, Japanese = 22, Korean = 23, Spanish = 34, Unknown = 42 }
-
     public static class Application
     {
         public static int targetFrameRate { get; set; } = -1;
         // Public setter for the host and tests.
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static string persistentDataPath { get; internal set; } = "";
         public static bool isPlaying => true;
         public static bool isEditor => platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor;
         public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
         public static string version { get; set; } = "1.0";
-        public static string identifier { get; set; } = "com.example.game";
-        public static bool runInBackground { get; set; }
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
         public static void Quit() => Debug.Log("Application.Quit");
         internal static void Reset()
         {
-            targetFrameRate = -1; platform = RuntimePlatform.Android; systemLanguage = SystemLanguage.English; runInBackground = false;
+            targetFrameRate = -1; platform = RuntimePlatform.Android;
         }
     }
 
@@ -121,10 +109,8 @@ namespace UnityEngine
         public static void LogFormat(string format, params object[] args) => Write(string.Format(CultureInfo.InvariantCulture, format, args));
         public static void LogWarning(object message) => Write("Warning: " + Text(message));
         public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(CultureInfo.InvariantCulture, format, args));
         public static void LogError(object message) => Write("Error: " + Text(message));
         public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(CultureInfo.InvariantCulture, format, args));
         public static void LogException(Exception e) => Write("Exception: " + e);
         public static void LogException(Exception e, Object context) => LogException(e);
         public static void Assert(bool condition) { if (!condition) Write("Assertion failed"); }

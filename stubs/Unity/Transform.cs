@@ -46,35 +46,29 @@ namespace UnityEngine
             Vector3 v = _localRotation * Vector3.Scale(_localScale, p) + _localPosition;
             return _parent == null ? v : _parent.TransformPoint(v);
         }
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 v = _parent == null ? p : _parent.InverseTransformPoint(p);
             return DivScale(Quaternion.Inverse(_localRotation) * (v - _localPosition));
         }
-        public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
         public Vector3 TransformVector(Vector3 v)
         {
             Vector3 r = _localRotation * Vector3.Scale(_localScale, v);
             return _parent == null ? r : _parent.TransformVector(r);
         }
-        public Vector3 TransformVector(float x, float y, float z) => TransformVector(new Vector3(x, y, z));
         public Vector3 InverseTransformVector(Vector3 v)
         {
             Vector3 r = _parent == null ? v : _parent.InverseTransformVector(v);
             return DivScale(Quaternion.Inverse(_localRotation) * r);
         }
         public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
         public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-        public Vector3 InverseTransformDirection(float x, float y, float z) => InverseTransformDirection(new Vector3(x, y, z));
         Vector3 DivScale(Vector3 v) => new Vector3(_localScale.x == 0 ? 0 : v.x / _localScale.x,
             _localScale.y == 0 ? 0 : v.y / _localScale.y, _localScale.z == 0 ? 0 : v.z / _localScale.z);
 
         public void Translate(Vector3 t, Space relativeTo = Space.Self) =>
             position += relativeTo == Space.Self ? TransformDirection(t) : t;
         public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
-        public void Translate(Vector3 t, Transform relativeTo) => position += relativeTo != null ? relativeTo.TransformDirection(t) : t;
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
         {
             var q = Quaternion.Euler(eulers);
@@ -82,17 +76,6 @@ namespace UnityEngine
             else rotation = q * rotation;
         }
         public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-        {
-            if (relativeTo == Space.Self) localRotation = _localRotation * Quaternion.AngleAxis(angle, axis);
-            else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-        }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
         public void LookAt(Transform target) { if (target != null) LookAt(target.position, Vector3.up); }
         public void LookAt(Transform target, Vector3 worldUp) { if (target != null) LookAt(target.position, worldUp); }
         public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
@@ -101,7 +84,6 @@ namespace UnityEngine
             Vector3 d = worldPosition - position;
             if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d, worldUp);
         }
-        public void SetPositionAndRotation(Vector3 position, Quaternion rotation) { this.position = position; this.rotation = rotation; }
 
         // --- Hierarchy ---
         public Transform parent { get => _parent; set => SetParent(value, true); }
@@ -132,7 +114,7 @@ namespace UnityEngine
         public Transform GetChild(int index) => _children[index];
         public bool IsChildOf(Transform p)
         {
-            for (var t = this; t != null; t = t._parent) if (t == (object)p) return true;
+            for (var t = this; t != null; t = t._parent) if (ReferenceEquals(t, p)) return true;
             return false;
         }
         // Direct children by name; "a/b" walks a path.
@@ -148,7 +130,6 @@ namespace UnityEngine
             }
             return cur;
         }
-        public void DetachChildren() { foreach (var c in _children.ToArray()) c.SetParent(null, true); }
         public int GetSiblingIndex() => _parent == null ? 0 : _parent._children.IndexOf(this);
         public void SetSiblingIndex(int index)
         {
@@ -167,7 +148,7 @@ namespace UnityEngine
         internal Vector2 _sizeDelta = new Vector2(100, 100);
         internal Vector2 _pivot = new Vector2(0.5f, 0.5f), _anchorMin = new Vector2(0.5f, 0.5f), _anchorMax = new Vector2(0.5f, 0.5f);
 
-        public RectTransform() { }
+        internal RectTransform() { }
 
         // Anchors are stored values only: no layout, the anchored position is the local position.
         public Vector2 anchoredPosition
@@ -181,10 +162,5 @@ namespace UnityEngine
         public Vector2 anchorMin { get => _anchorMin; set => _anchorMin = value; }
         public Vector2 anchorMax { get => _anchorMax; set => _anchorMax = value; }
         public Rect rect => new Rect(-_pivot.x * _sizeDelta.x, -_pivot.y * _sizeDelta.y, _sizeDelta.x, _sizeDelta.y);
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            if (axis == Axis.Horizontal) _sizeDelta.x = size; else _sizeDelta.y = size;
-        }
-        public enum Axis { Horizontal = 0, Vertical = 1 }
     }
 }

@@ -15,10 +15,7 @@ namespace UnityEngine
         public RenderMode renderMode { get; set; }
         public Camera worldCamera { get; set; }
         public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
         public float scaleFactor { get; set; } = 1f;
-        public float planeDistance { get; set; } = 100f;
-        public bool isRootCanvas => transform.parent == null || transform.parent.GetComponentInParent<Canvas>(true) == null;
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -54,9 +51,6 @@ namespace UnityEngine
             worldPoint = ray.GetPoint(t);
             return true;
         }
-        public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint) => cam == null ? (Vector2)worldPoint : (Vector2)cam.WorldToScreenPoint(worldPoint);
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam = null) =>
-            ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out var p) && rect.rect.Contains(p);
     }
 }
 
@@ -70,7 +64,6 @@ namespace UnityEngine.UI
         public bool raycastTarget { get; set; } = true;
         public virtual Material material { get; set; }
         public RectTransform rectTransform => transform as RectTransform;
-        public Canvas canvas => GetComponentInParent<Canvas>(true);
         public virtual void SetNativeSize() { }
     }
 
@@ -89,8 +82,6 @@ namespace UnityEngine.UI
         public Sprite overrideSprite { get => _override ?? sprite; set => _override = value; }
         public Type type { get; set; }
         public FillMethod fillMethod { get; set; } = FillMethod.Radial360;
-        public int fillOrigin { get; set; }
-        public bool fillClockwise { get; set; } = true;
         float _fill = 1f;
         public float fillAmount { get => _fill; set => _fill = Mathf.Clamp01(value); }
         public bool preserveAspect { get; set; }
@@ -121,16 +112,11 @@ namespace UnityEngine.UI
         public Font font { get; set; }
         public int fontSize { get; set; } = 14;
         public TextAnchor alignment { get; set; }
-        public bool supportRichText { get; set; } = true;
-        public bool resizeTextForBestFit { get; set; }
-        public float lineSpacing { get; set; } = 1f;
     }
 
     public class Selectable : UIBehaviour
     {
         public bool interactable { get; set; } = true;
-        public Graphic targetGraphic { get; set; }
-        public Image image { get => targetGraphic as Image; set => targetGraphic = value; }
         public virtual bool IsInteractable() => interactable;
     }
 
@@ -153,7 +139,6 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public abstract class LayoutGroup : UIBehaviour
     {
-        public TextAnchor childAlignment { get; set; }
     }
 
     public class GridLayoutGroup : LayoutGroup
@@ -168,8 +153,6 @@ namespace UnityEngine.UI
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
         public float spacing { get; set; }
-        public bool childForceExpandWidth { get; set; } = true;
-        public bool childForceExpandHeight { get; set; } = true;
     }
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
     public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }

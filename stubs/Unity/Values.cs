@@ -55,7 +55,6 @@ namespace UnityEngine
         static byte B(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
         public static implicit operator Color32(Color c) => new Color32(B(c.r), B(c.g), B(c.b), B(c.a));
         public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
-        public override string ToString() => $"RGBA({r}, {g}, {b}, {a})";
     }
 
     public static class Random
@@ -100,7 +99,6 @@ namespace UnityEngine
                 }
             }
         }
-        public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
     }
 
     [Serializable]
@@ -124,8 +122,6 @@ namespace UnityEngine
             get => m_Keys.ToArray();
             set { m_Keys = new List<Keyframe>(value ?? Array.Empty<Keyframe>()); m_Keys.Sort((p, q) => p.time.CompareTo(q.time)); }
         }
-        public int length => m_Keys.Count;
-        public Keyframe this[int i] => m_Keys[i];
         public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
         public int AddKey(Keyframe key)
         {
@@ -135,7 +131,6 @@ namespace UnityEngine
             m_Keys.Insert(i, key);
             return i;
         }
-        public void RemoveKey(int index) => m_Keys.RemoveAt(index);
         public float Evaluate(float t)
         {
             int n = m_Keys.Count;
