@@ -35,7 +35,6 @@ public class GameManager : MonoBehaviour
     private IEnumerator Start()
     {
         FlagManager.Instance.RefreshFlagAbility();
-        UI_Manager.Instance.ui_worldMap.GenerateIslands(worldManager.IslandList);
         TouchPad.Instance.pointerDownAction += LeaveIsland;
 
         Island island = worldManager.GetIslandData(PlayerInfo.Instance.myData.selectedIslandId);
@@ -165,11 +164,6 @@ public class GameManager : MonoBehaviour
         FlagManager.Instance.RefreshFlagAbility();
         PlayerInfo.Instance.CheckSubShip();
         PlayerInfo.Instance.SaveData();
-        UI_WorldMapIsland marker;
-        if (UI_Manager.Instance.ui_worldMap.islandWorldmapDic.TryGetValue(island.status.islandId, out marker))
-        {
-            marker.SetData(island);
-        }
         InIsland(island.myDock);
     }
 

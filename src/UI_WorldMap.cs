@@ -17,9 +17,20 @@ public class UI_WorldMap : MonoBehaviour
     [SerializeField]
     private UI_WorldMapPopup islandPopup;
 
-    public void GenerateIslands(List<Island> islandList)
+    /// <summary>
+    /// Markers read their children's images, so they are made and refreshed while the map is open.
+    /// </summary>
+    private void OnEnable()
     {
-        foreach (Island island in islandList)
+        foreach (UI_WorldMapIsland marker in islandWorldmapDic.Values)
+        {
+            marker.SetData(marker.island);
+        }
+    }
+
+    private void Start()
+    {
+        foreach (Island island in GameManager.Instance.worldManager.IslandList)
         {
             UI_WorldMapIsland marker = Instantiate(islandMarkerSrc, scalePivot).GetComponent<UI_WorldMapIsland>();
             marker.targetScalePivot = scalePivot;
