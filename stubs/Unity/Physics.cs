@@ -196,29 +196,17 @@ namespace UnityEngine
         [NonSerialized] Vector3? movePos;
         [NonSerialized] Quaternion? moveRot;
 
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        // Velocity change from a force in the given mode, applied at the next fixed step.
+        Vector3 Change(Vector3 f, ForceMode mode) => mode switch
         {
-            float dt = Time.fixedDeltaTime;
-            dv += mode switch
-            {
-                ForceMode.Force => force * (dt / _mass),
-                ForceMode.Acceleration => force * dt,
-                ForceMode.Impulse => force / _mass,
-                _ => force
-            };
-        }
+            ForceMode.Force => f * (Time.fixedDeltaTime / _mass),
+            ForceMode.Acceleration => f * Time.fixedDeltaTime,
+            ForceMode.Impulse => f / _mass,
+            _ => f
+        };
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) => dv += Change(force, mode);
         public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(force), mode);
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
-        {
-            float dt = Time.fixedDeltaTime;
-            dw += mode switch
-            {
-                ForceMode.Force => torque * (dt / _mass),
-                ForceMode.Acceleration => torque * dt,
-                ForceMode.Impulse => torque / _mass,
-                _ => torque
-            };
-        }
+        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => dw += Change(torque, mode);
         public void MovePosition(Vector3 position) => movePos = position;
         public void MoveRotation(Quaternion rot) => moveRot = rot;
 
