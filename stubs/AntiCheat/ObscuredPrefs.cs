@@ -49,15 +49,8 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static void SetString(string key, string value) => Set(key, 's', value ?? "");
         public static int GetInt(string key, int defaultValue = 0) => TryGet(key, 'i', out string t) ? int.Parse(t, Inv) : defaultValue;
         public static void SetInt(string key, int value) => Set(key, 'i', value.ToString(Inv));
-        public static long GetLong(string key, long defaultValue = 0) => TryGet(key, 'l', out string t) ? long.Parse(t, Inv) : defaultValue;
-        public static void SetLong(string key, long value) => Set(key, 'l', value.ToString(Inv));
-        public static float GetFloat(string key, float defaultValue = 0f) => TryGet(key, 'f', out string t) ? float.Parse(t, Inv) : defaultValue;
-        public static void SetFloat(string key, float value) => Set(key, 'f', value.ToString("R", Inv));
         public static bool GetBool(string key, bool defaultValue = false) => TryGet(key, 'b', out string t) ? t == "1" : defaultValue;
         public static void SetBool(string key, bool value) => Set(key, 'b', value ? "1" : "0");
-
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) => Values.Remove(key);
 
         /// <summary>Empties the table and removes its file at once.</summary>
         public static void DeleteAll()

@@ -1,12 +1,10 @@
 // Stands in for the Anti-Cheat Toolkit's obscured value types (CodeStage.AntiCheat.ObscuredTypes).
 // Plain local replacement: each struct just holds the value, with no encryption.
 using System;
-using System.Text.Json;
-using System.Text.Json.Serialization;
 
 namespace CodeStage.AntiCheat.ObscuredTypes
 {
-    [Serializable, JsonConverter(typeof(ObscuredJson.Int))]
+    [Serializable]
     public struct ObscuredInt : IEquatable<ObscuredInt>
     {
         private int value;
@@ -21,7 +19,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public override string ToString() => value.ToString();
     }
 
-    [Serializable, JsonConverter(typeof(ObscuredJson.Long))]
+    [Serializable]
     public struct ObscuredLong : IEquatable<ObscuredLong>
     {
         private long value;
@@ -36,20 +34,7 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public override string ToString() => value.ToString();
     }
 
-    [Serializable, JsonConverter(typeof(ObscuredJson.Float))]
-    public struct ObscuredFloat : IEquatable<ObscuredFloat>
-    {
-        private float value;
-        private ObscuredFloat(float value) { this.value = value; }
-        public static implicit operator ObscuredFloat(float v) => new ObscuredFloat(v);
-        public static implicit operator float(ObscuredFloat o) => o.value;
-        public bool Equals(ObscuredFloat other) => value.Equals(other.value);
-        public override bool Equals(object obj) => obj is ObscuredFloat o && Equals(o);
-        public override int GetHashCode() => value.GetHashCode();
-        public override string ToString() => value.ToString();
-    }
-
-    [Serializable, JsonConverter(typeof(ObscuredJson.Bool))]
+    [Serializable]
     public struct ObscuredBool : IEquatable<ObscuredBool>
     {
         private bool value;
@@ -60,25 +45,5 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public override bool Equals(object obj) => obj is ObscuredBool o && Equals(o);
         public override int GetHashCode() => value.GetHashCode();
         public override string ToString() => value.ToString();
-    }
-
-    /// <summary>Writes an obscured value to JSON as its plain value, so JsonUtility keeps it.</summary>
-    internal abstract class ObscuredJson<TO, TV> : JsonConverter<TO>
-    {
-        private readonly Func<TO, TV> get;
-        private readonly Func<TV, TO> make;
-        protected ObscuredJson(Func<TO, TV> get, Func<TV, TO> make) { this.get = get; this.make = make; }
-        public override TO Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
-            => make(JsonSerializer.Deserialize<TV>(ref reader, options));
-        public override void Write(Utf8JsonWriter writer, TO value, JsonSerializerOptions options)
-            => JsonSerializer.Serialize(writer, get(value), options);
-    }
-
-    internal static class ObscuredJson
-    {
-        internal sealed class Int : ObscuredJson<ObscuredInt, int> { public Int() : base(o => o, v => v) { } }
-        internal sealed class Long : ObscuredJson<ObscuredLong, long> { public Long() : base(o => o, v => v) { } }
-        internal sealed class Float : ObscuredJson<ObscuredFloat, float> { public Float() : base(o => o, v => v) { } }
-        internal sealed class Bool : ObscuredJson<ObscuredBool, bool> { public Bool() : base(o => o, v => v) { } }
     }
 }

@@ -9,8 +9,6 @@ public class GoogleAnalyticsV3 : MonoBehaviour
     /// <summary>Made on first use on its own DontDestroyOnLoad object, and again after it was destroyed.</summary>
     public static GoogleAnalyticsV3 instance => ServiceObject.Get(ref sInstance, "GoogleAnalyticsV3");
 
-    /// <summary>An instance placed in a scene is the one used.</summary>
-    private void Awake() { if (sInstance == null) sInstance = this; }
 
     public void LogEvent(string category, string action, string label, long value)
     {

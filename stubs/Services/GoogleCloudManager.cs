@@ -14,8 +14,6 @@ public class GoogleCloudManager : MonoBehaviour
     /// <summary>Made on first use on its own DontDestroyOnLoad object, and again after it was destroyed.</summary>
     public static GoogleCloudManager Instance => ServiceObject.Get(ref instance, "GoogleCloudManager");
 
-    /// <summary>An instance placed in a scene is the one used.</summary>
-    private void Awake() { if (instance == null) instance = this; }
 
     /// <summary>Run by GoogleCloudLoad after the values were read.</summary>
     public Action loadAction;

@@ -11,8 +11,6 @@ public class MoPubAdManager : MonoBehaviour
     /// <summary>Made on first use on its own DontDestroyOnLoad object, and again after it was destroyed.</summary>
     public static MoPubAdManager Instance => ServiceObject.Get(ref instance, "MoPubAdManager");
 
-    /// <summary>An instance placed in a scene is the one used.</summary>
-    private void Awake() { if (instance == null) instance = this; }
 
     public void ShowRewardedVideo(Action onReward)
     {

@@ -40,8 +40,6 @@ namespace SA.iOS.Foundation
         public static void SetString(string key, string value) => Set(key, value ?? "");
         public static void SetBool(string key, bool value) => Set(key, value ? "true" : "false");
         public static void SetInt(string key, int value) => Set(key, value.ToString(CultureInfo.InvariantCulture));
-        public static void SetLong(string key, long value) => Set(key, value.ToString(CultureInfo.InvariantCulture));
-        public static void SetFloat(string key, float value) => Set(key, value.ToString("R", CultureInfo.InvariantCulture));
 
         /// <summary>The stored value; for a missing key an object whose values are "", false and 0.</summary>
         public static ISN_NSKeyValueObject KeyValueStoreObjectForKey(string key)
@@ -66,7 +64,5 @@ namespace SA.iOS.Foundation
         public string StringValue { get; }
         public bool BoolValue => StringValue == "true" || StringValue == "1";
         public int IntValue => int.TryParse(StringValue, NumberStyles.Integer, Inv, out int v) ? v : 0;
-        public long LongValue => long.TryParse(StringValue, NumberStyles.Integer, Inv, out long v) ? v : 0;
-        public float FloatValue => float.TryParse(StringValue, NumberStyles.Float, Inv, out float v) ? v : 0f;
     }
 }
