@@ -13,27 +13,10 @@ namespace CodeStage.AntiCheat.ObscuredTypes
 {
     public static class ObscuredPrefs
     {
-        private const string FileName = "obscuredprefs.json";
         private static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
-        private static Dictionary<string, string> values;
-        private static string loadedFrom;
+        private static readonly LocalTable table = new LocalTable("obscuredprefs.json");
 
-        static ObscuredPrefs() { Engine.OnReset += () => values = null; }
-
-        /// <summary>The table for the current data path, read from its file on first use.</summary>
-        private static Dictionary<string, string> Values
-        {
-            get
-            {
-                string path = LocalJsonFile.PathOf(FileName);
-                if (values == null || path != loadedFrom)
-                {
-                    values = LocalJsonFile.Read(path);
-                    loadedFrom = path;
-                }
-                return values;
-            }
-        }
+        private static Dictionary<string, string> Values => table.Values;
 
         private static void Set(string key, char kind, string text) { Values[key] = kind + ":" + text; }
 
@@ -56,10 +39,10 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         public static void DeleteAll()
         {
             Values.Clear();
-            if (File.Exists(loadedFrom)) File.Delete(loadedFrom);
+            if (File.Exists(table.FilePath)) File.Delete(table.FilePath);
         }
 
         /// <summary>Writes the whole table to its file.</summary>
-        public static void Save() { LocalJsonFile.Write(LocalJsonFile.PathOf(FileName), Values); }
+        public static void Save() { table.Write(); }
     }
 }

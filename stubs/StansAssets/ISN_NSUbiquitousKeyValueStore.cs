@@ -11,25 +11,9 @@ namespace SA.iOS.Foundation
 {
     public static class ISN_NSUbiquitousKeyValueStore
     {
-        private const string FileName = "icloud_kvs.json";
-        private static Dictionary<string, string> values;
-        private static string loadedFrom;
+        private static readonly LocalTable table = new LocalTable("icloud_kvs.json");
 
-        static ISN_NSUbiquitousKeyValueStore() { Engine.OnReset += () => values = null; }
-
-        private static Dictionary<string, string> Values
-        {
-            get
-            {
-                string path = LocalJsonFile.PathOf(FileName);
-                if (values == null || path != loadedFrom)
-                {
-                    values = LocalJsonFile.Read(path);
-                    loadedFrom = path;
-                }
-                return values;
-            }
-        }
+        private static Dictionary<string, string> Values => table.Values;
 
         private static void Set(string key, string text)
         {
@@ -46,7 +30,7 @@ namespace SA.iOS.Foundation
             => new ISN_NSKeyValueObject(key, Values.TryGetValue(key, out string text) ? text : "");
 
         /// <summary>Writes the store to its file.</summary>
-        public static void Synchronize() { LocalJsonFile.Write(LocalJsonFile.PathOf(FileName), Values); }
+        public static void Synchronize() { table.Write(); }
     }
 
     /// <summary>One value of the store, read as the kind the caller asks for.</summary>
