@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -13,6 +14,7 @@ public class CannonManager : MonoBehaviour
     private ShipBase myShip;
     private float fireRange;
     private float coolTimer;
+    private List<GameObject> ballsInFlight = new List<GameObject>();
 
     private void Awake()
     {
@@ -25,6 +27,21 @@ public class CannonManager : MonoBehaviour
         {
             GenerateFireRange();
         }
+    }
+
+    /// <summary>
+    /// A sinking ship's balls in flight go back to the pool, since their flight stops with it.
+    /// </summary>
+    private void OnDisable()
+    {
+        foreach (GameObject ball in ballsInFlight)
+        {
+            if (ball != null)
+            {
+                ball.SetActive(false);
+            }
+        }
+        ballsInFlight.Clear();
     }
 
     public void GenerateFireRange()
@@ -104,6 +121,7 @@ public class CannonManager : MonoBehaviour
     {
         GameObject ball;
         ObjectPoolManager.TryGetNextObject("CannonBall", transform.position, Quaternion.identity, out ball);
+        ballsInFlight.Add(ball);
         Vector3 from = transform.position;
         float time = 0f;
         while (time < ballFlightTime && target != null)
@@ -119,6 +137,7 @@ public class CannonManager : MonoBehaviour
         {
             ball.SetActive(false);
         }
+        ballsInFlight.Remove(ball);
         if (target != null)
         {
             target.Hit(damage);

@@ -218,11 +218,18 @@ public class ShipBase : MonoBehaviour
                 PlayerInfo.Instance.SaveData();
             }
         }
+        ShipList.Remove(this);
+        Destroy(gameObject);
+    }
+
+    /// <summary>
+    /// The bar goes with the ship, however the ship is removed (escorts go with their flagship).
+    /// </summary>
+    private void OnDestroy()
+    {
         if (hpBar != null)
         {
             Destroy(hpBar.gameObject);
         }
-        ShipList.Remove(this);
-        Destroy(gameObject);
     }
 }
