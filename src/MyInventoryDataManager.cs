@@ -158,6 +158,7 @@ public class MyInventoryDataManager : MonoBehaviour
                     newSailor.isHave   = false;
                     newSailor.haveCount = 0;
                     newSailor.level    = 0;
+                    newSailor.sailorType = (ESailor)i;
                         
                     mySailorDataDic.Add((ESailor)i, newSailor);
                     if(!myData.mySailorDataList.Contains(newSailor))
@@ -242,6 +243,7 @@ public class MyInventoryDataManager : MonoBehaviour
                     newSailor.isHave   = false;
                     newSailor.haveCount = 0;
                     newSailor.level    = 0;
+                    newSailor.sailorType = (ESailor)i;
                         
                     mySailorDataDic.Add((ESailor)i, newSailor);
                     if(!myData.mySailorDataList.Contains(newSailor))
@@ -320,6 +322,7 @@ public class MyInventoryDataManager : MonoBehaviour
                     newSailor.isHave   = false;
                     newSailor.haveCount = 0;
                     newSailor.level    = 0;
+                    newSailor.sailorType = (ESailor)i;
                         
                     mySailorDataDic.Add((ESailor)i, newSailor);
                     if(!myData.mySailorDataList.Contains(newSailor))
