@@ -75,6 +75,17 @@ public class ShipBase : MonoBehaviour
         ShipList.Remove(this);
     }
 
+    /// <summary>
+    /// A ship removed without ShipDestroy, as escorts are on a respawn, takes its bar with it.
+    /// </summary>
+    private void OnDestroy()
+    {
+        if (hpBar != null)
+        {
+            Destroy(hpBar.gameObject);
+        }
+    }
+
     public void SetBaseData(ShipBaseData data)
     {
         BaseData = data;
