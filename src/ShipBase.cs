@@ -232,15 +232,4 @@ public class ShipBase : MonoBehaviour
         ShipList.Remove(this);
         Destroy(gameObject);
     }
-
-    /// <summary>
-    /// The bar goes with the ship, however the ship is removed (escorts go with their flagship).
-    /// </summary>
-    private void OnDestroy()
-    {
-        if (hpBar != null)
-        {
-            Destroy(hpBar.gameObject);
-        }
-    }
 }
