@@ -157,6 +157,7 @@ public class UI_WorldMapPopup : MonoBehaviour
         // These values index the sheet by island id, so the sheet must have one row per id.
         var enemyLevelMin = EnemySpawnManager.Instance.islandSheet.dataArray[selectedIsland.islandId].Enemylevelmin;
         var enemyLevelMax = EnemySpawnManager.Instance.islandSheet.dataArray[selectedIsland.islandId].Enemylevelmax;
+        islandLevelText.text = "Lv." + enemyLevelMin + " - " + enemyLevelMax;
 
         // Shows cancel when this island is already the saved destination, and set otherwise.
         if (PlayerInfo.Instance.myData.destinationIslandId == r.status.islandId)

@@ -74,6 +74,7 @@ public class WorldMapTests : SceneTest
         Assert.Equal("Icon_gold", grid.GetChild(0).Find("Icon").GetComponent<Image>().sprite.name);
         Assert.Equal("5", Label(grid.GetChild(1), "Text"));
         Assert.Equal("Icon_diamond", grid.GetChild(1).Find("Icon").GetComponent<Image>().sprite.name);
+        Assert.Equal("Lv.5 - 20", Label(Popup, "Level"));
         Assert.True(!Active(Popup, "teleportBtnObj") && Active(Popup, "teleportCantObj"));
 
         PlayerInfo.Instance.SetClearIsland(1);
