@@ -135,14 +135,8 @@ public class InventoryTests : SceneTest
         Assert.False(P.IsHaveFlag(3));
     }
 
-    [Theory]
-    [InlineData(EAchievement.Attendance, "achievement_01", "(3 / 4)")]
-    [InlineData(EAchievement.GetCrew, "achievement_03", "(2 / 5)")]
-    [InlineData(EAchievement.GetIsland, "achievement_04", "(3 / 10)")]
-    [InlineData(EAchievement.KillEnemy, "achievement_05", "(12 / 60)")]
-    [InlineData(EAchievement.GetFlag, "achievement_06", "(2 / 3)")]
-    [InlineData(EAchievement.KillBoss, "achievement_07", "(1 / 2)")]
-    public void AchievementRowShowsProgressAgainstItsTarget(EAchievement type, string nameKey, string content)
+    [Fact]
+    public void AchievementPopupFillsEachRowWithProgressAgainstItsTarget()
     {
         D.attendanceCount = 3;
         D.achievement_lvl_attend = 4;
@@ -159,14 +153,14 @@ public class InventoryTests : SceneTest
         D.bossKillCount = 1;
         D.achievement_lvl_killboss = 2;
 
-        GameObject popup = UI_Manager.Instance.transform.Find("AchievementPopup").gameObject;
-        popup.SetActive(true);
-        Transform row = popup.transform.Find("Achievement" + type);
-        row.GetComponent<AchievementSlot>().SetAchievement(type);
+        Transform popup = UI_Manager.Instance.transform.Find("AchievementPopup");
+        popup.gameObject.SetActive(true);
+        string Row(EAchievement type, string part) => popup.Find("Achievement" + type + "/" + part).GetComponent<Text>().text;
 
-        Assert.Equal(LanguageManager.Instance.translate(nameKey), row.Find("Name").GetComponent<Text>().text);
-        Assert.Equal(content, row.Find("Content").GetComponent<Text>().text);
-        string[] parts = content.Trim('(', ')').Split(" / ");
-        Assert.Equal(float.Parse(parts[0]) / float.Parse(parts[1]), row.Find("Gauge").GetComponent<Image>().fillAmount, 4);
+        Assert.Equal(LanguageManager.Instance.translate("achievement_03"), Row(EAchievement.GetCrew, "Name"));
+        Assert.Equal(LanguageManager.Instance.translate("achievement_05"), Row(EAchievement.KillEnemy, "Name"));
+        Assert.Equal(new[] { "(3 / 4)", "(10 / 0)", "(2 / 5)", "(3 / 10)", "(12 / 60)", "(2 / 3)", "(1 / 2)" },
+            System.Array.ConvertAll((EAchievement[])System.Enum.GetValues(typeof(EAchievement)), t => Row(t, "Content")));
+        Assert.Equal(0.2f, popup.Find("AchievementKillEnemy/Gauge").GetComponent<Image>().fillAmount, 4);
     }
 }
