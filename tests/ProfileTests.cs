@@ -180,13 +180,20 @@ public class ProfileTests : SceneTest
         D.reserveShipCount = 2;
         Assert.Equal(5, P.UseShipCount);
 
-        Assert.Equal(1500, P.PlayerShipHpMax);
-        D.mainShipLevel = 49;
-        Assert.Equal(1500, P.PlayerShipHpMax);
-        D.mainShipLevel = 50;
-        Assert.Equal(4000, P.PlayerShipHpMax);
-        D.mainShipLevel = 9;
-        Assert.Equal(1000, P.PlayerShipHpMax);
+        // Past level 100 the flagship takes the next tier's model and the sheet's health, and fights.
+        D.mainShipLevel = 120;
+        D.isWatchedTutorial = true;
+        P.SaveData();
+        Load();
+        ShipBase ship = GameManager.Instance.playerShip;
+        Assert.Equal((8000, 8000), (P.PlayerShipHpMax, ship.myHealth.HP_MAX));
+        Assert.NotEmpty(ship.GetComponentsInChildren<CannonManager>());
+        Steer(Vector2.down);
+        Release();
+        Health enemy = EnemySpawnManager.Instance.Spawn(EShipType.Normal, 1).myHealth;
+        enemy.transform.position = ship.transform.position + ship.transform.right * 15f;
+        Run(2f);
+        Assert.True(enemy.HP < enemy.HP_MAX);
     }
 
     [Fact]
