@@ -28,6 +28,17 @@ public class UI_ItemRewardBox : MonoBehaviour
     }
 
     /// <summary>
+    /// A slot holding a chest, and the free box, keep their time current while shown.
+    /// </summary>
+    void Update()
+    {
+        if (myData != null || slotNumber == 0)
+        {
+            RefreshStatus();
+        }
+    }
+
+    /// <summary>
     /// Shows the time left, or the ready mark once the cooldown is over.
     /// </summary>
     public void RefreshStatus()
