@@ -22,11 +22,10 @@ public class UI_MainUpgradeMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// Opens with the panel shown and the new mark cleared.
+    /// Opens with the new mark cleared.
     /// </summary>
     public void Open()
     {
-        SetPanelActive(true);
         newObj.SetActive(false);
         JustOpenMove();
     }
@@ -36,8 +35,12 @@ public class UI_MainUpgradeMenu : MonoBehaviour
         JustCloseMove();
     }
 
+    /// <summary>
+    /// Shows the panel and slides up.
+    /// </summary>
     public void JustOpenMove()
     {
+        SetPanelActive(true);
         menuDrag.isOpen = true;
         downMenuTrans.DOKill();
         downMenuTrans.DOAnchorPosY(downMenuTrans.sizeDelta.y, 0.2f);
