@@ -141,9 +141,10 @@ public class GameManager : MonoBehaviour
             ship.transform.rotation = island.myDock.rotation;
             defenders.Add(ship);
         }
-        yield return new WaitUntil(() => attacker == null || defenders.TrueForAll(ship => ship == null));
+        // Sinking or docking before the defenders are all sunk ends the battle with nothing won.
+        yield return new WaitUntil(() => attacker == null || IsInIsland || defenders.TrueForAll(ship => ship == null));
         IsBossFighting = false;
-        if (attacker == null)
+        if (attacker == null || IsInIsland)
         {
             foreach (ShipBase ship in defenders)
             {

@@ -172,17 +172,26 @@ public class WorldTests : SceneTest
         Assert.Equal(IslandAt(1).myDock.position, Ship.transform.position);
     }
 
-    [Fact]
-    public void DefendersLeaveAndNothingIsGrantedWhenFlagshipSinksFirst()
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void DefendersLeaveAndNothingIsGrantedWhenFlagshipSinksOrDocksFirst(bool dock)
     {
         long gold = Data.gold;
         List<ShipBase> defenders = AttackIsland1();
-        Hp.Hit(Hp.HP);
+        if (dock) Dock(0); else Hp.Hit(Hp.HP);
         Run(0.5f);
         Assert.All(defenders, s => Assert.True(s == null));
         Assert.False(GameManager.Instance.IsBossFighting);
         Assert.False(PlayerInfo.Instance.GetIsClearIsland(1));
         Assert.False(PlayerInfo.Instance.IsHaveFlag(1));
         Assert.Equal(gold, (long)Data.gold);
+        if (!dock) return;
+
+        SailOut();
+        MoveTo(IslandAt(2).myDock.position + new Vector3(0, 0, -95));
+        Panel.Attack();
+        Run(0.1f);
+        Assert.Equal(3, ShipBase.ShipList.FindAll(s => s.LayerType == ELayerType.Enemy && s.Level == 30).Count);
     }
 }
