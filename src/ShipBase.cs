@@ -17,7 +17,7 @@ public class ShipBase : MonoBehaviour
     public static List<ShipBase> ShipList = new List<ShipBase>();
 
     [HideInInspector] public new Transform transform;
-    [HideInInspector] public new Rigidbody rigidbody;
+    [HideInInspector] public Rigidbody rigidbody;
     [HideInInspector] public Health myHealth;
     [HideInInspector] public TargetFinder targetFinder;
 

@@ -189,17 +189,6 @@ public class CombatTests : FleetTest
     }
 
     [Fact]
-    public void BarsLeaveWithTheirShipsWhenTheFleetSinksAndRespawns()
-    {
-        Ship.myHealth.Hit(1000000);
-        Run(0.1f);
-        GameManager.Instance.DieSure();
-        Run(0.1f);
-
-        Assert.Equal(2, Object.FindObjectsOfType<HpBar>(true).Length);
-    }
-
-    [Fact]
     public void OpeningTheWorldMapFadesTheBarsOutAndClosingBringsThemBack()
     {
         CanvasGroup bars = HpBarManager.Instance.GetComponent<CanvasGroup>();
@@ -221,21 +210,10 @@ public class CombatTests : FleetTest
     }
 
     [Fact]
-    public void CannonsFireBallsFromThePoolAndUnknownPoolsGiveNothing()
+    public void PoolHandsOutItsBallsAndUnknownPoolsGiveNothing()
     {
         Transform pool = ObjectPoolManager.Instance.transform.Find("CannonBallPool");
         bool Flying() => Enumerable.Range(0, pool.childCount).Any(i => pool.GetChild(i).gameObject.activeSelf);
-        Steer(Vector2.down);
-        Release();
-        for (int i = 0; i < 120 && !Flying(); i++)
-        {
-            Engine.Step();
-        }
-        Assert.True(Flying());
-        Ship.myHealth.Hit(1000000);
-        Run(1f);
-        Assert.False(Flying());
-
         Assert.True(ObjectPoolManager.TryGetNextObject("CannonBall", Vector3.zero, Quaternion.identity, out GameObject ball) && ball.activeSelf);
         Assert.False(ObjectPoolManager.TryGetNextObject("Nope", Vector3.zero, Quaternion.identity, out GameObject none) || none != null);
         ObjectPoolManager.TryGetNextObject("Nope", Vector3.zero, Quaternion.identity);

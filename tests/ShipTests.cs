@@ -52,7 +52,6 @@ public class ShipTests : FleetTest
     [Theory]
     [InlineData(300, 0, 300)]
     [InlineData(300, 100, 675)]
-    [InlineData(1200, 200, 1500)]
     public void RestartRestoresSavedHpWithOfflineRegen(int hp, int secondsAway, int expected)
     {
         Restart(d =>

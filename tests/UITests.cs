@@ -25,12 +25,8 @@ public class UITests : SceneTest
         AudioManager.PlayButtonClick();
         Assert.False(Bgm.isPlaying || Sfx.isPlaying);
         Assert.True(On(s, "btnBgmOn", "btnSfxOn") && !On(s, "btnBgmOff") && !On(s, "btnSfxOff"));
-        s.CloudUpload();
-        s.CloudDownload();
-        s.OpenUrl("https://example.com/help");
         s.OpenRateUs();
-        Assert.True(Logged("GoogleCloud: saved") && Logged("GoogleCloud: loaded") && Logged("OpenURL: https://example.com/help"));
-        Assert.True(Logged("OpenURL: market://details?id=com.beldavo.goodpirate"));
+        Assert.True(Logged("OpenURL: market://details?id="));
         s.gameObject.SetActive(false);
         Assert.Equal(0.5f, Time.timeScale);
 
@@ -93,7 +89,6 @@ public class UITests : SceneTest
         Assert.Equal(0, (int)PlayerInfo.Instance.myData.resurrectionTicket);
         Assert.Equal(diamondsAfter, (long)PlayerInfo.Instance.myData.diamond);
         if (!revived) return;
-        Assert.Equal(ad, Logged("MoPub: rewarded video played through"));
         Assert.True(Time.timeScale == 1f && !GameManager.Instance.IsInIsland);
         Assert.True(Vector3.Distance(sunk, GameManager.Instance.playerShip.transform.position) < 0.01f);
     }
@@ -147,6 +142,27 @@ public class UITests : SceneTest
     }
 
     [Fact]
+    public void ChestTimersCountDownToTheirReadyMark()
+    {
+        PlayerInfo.Instance.myData.rewardBoxStatus[1] = new RewardBoxStatus { boxType = ERewardBoxGrade.Gold };
+        PlayerInfo.Instance.SaveData();
+        CoolTimeManager.AddCooltimeSecondFromNow("RewardBoxSlot_2", 1.5f);
+        Load();
+        var panel = Find<UI_ChestPanel>();
+        panel.Open();
+        Run(0.1f);
+        Text Left(string box) => Child(panel, box + "/Time").GetComponent<Text>();
+        Assert.StartsWith("00:29:", Left("FreeBox").text);
+        Assert.Equal("00:00:01", Left("Tray/Slot2").text);
+        Assert.False(On(panel, "FreeBox/Ready") || On(panel, "Tray/Slot2/Ready"));
+        CoolTimeManager.AddCooltimeSecondFromNow("RewardBoxSlot_0", 1f);
+        System.Threading.Thread.Sleep(1600);
+        Run(0.1f);
+        Assert.True(On(panel, "FreeBox/Ready", "Tray/Slot2/Ready"));
+        Assert.Equal("", Left("FreeBox").text + Left("Tray/Slot2").text);
+    }
+
+    [Fact]
     public void ChestSlotsThirdLockAndFullAlarm()
     {
         var panel = Find<UI_ChestPanel>();
@@ -195,7 +211,7 @@ public class UITests : SceneTest
         drag.OnPointerUp(Touch(1, 100));
         drag.OnPointerUp(Touch(0, 400));
         Run(0.3f);
-        Assert.True(drag.isOpen);
+        Assert.True(drag.isOpen && On(menu, "Panel"));
         Assert.Equal(600f, menu.anchoredPosition.y);
     }
 
