@@ -11,7 +11,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         private ObscuredInt(int value) { this.value = value; }
         public static implicit operator ObscuredInt(int v) => new ObscuredInt(v);
         public static implicit operator int(ObscuredInt o) => o.value;
-        public static ObscuredInt operator ++(ObscuredInt o) => new ObscuredInt(o.value + 1);
         public static ObscuredInt operator --(ObscuredInt o) => new ObscuredInt(o.value - 1);
         public bool Equals(ObscuredInt other) => value == other.value;
         public override bool Equals(object obj) => obj is ObscuredInt o && Equals(o);
@@ -26,8 +25,6 @@ namespace CodeStage.AntiCheat.ObscuredTypes
         private ObscuredLong(long value) { this.value = value; }
         public static implicit operator ObscuredLong(long v) => new ObscuredLong(v);
         public static implicit operator long(ObscuredLong o) => o.value;
-        public static ObscuredLong operator ++(ObscuredLong o) => new ObscuredLong(o.value + 1);
-        public static ObscuredLong operator --(ObscuredLong o) => new ObscuredLong(o.value - 1);
         public bool Equals(ObscuredLong other) => value == other.value;
         public override bool Equals(object obj) => obj is ObscuredLong o && Equals(o);
         public override int GetHashCode() => value.GetHashCode();

@@ -31,10 +31,6 @@ namespace DG.Tweening
         internal TweenCallback onComplete, onUpdate;
         internal abstract void Begin();
         internal abstract void Apply(float t);
-
-        public void Kill(bool complete = false) => DOTween.KillTween(this, complete);
-        public void Complete() => DOTween.KillTween(this, true);
-        public bool IsActive() => !killed;
     }
 
     public class Tweener : Tween
@@ -61,12 +57,6 @@ namespace DG.Tweening
             return t;
         }
 
-        public static int KillAll(bool complete = false)
-        {
-            int n = 0;
-            foreach (var t in tweens.ToArray()) if (!t.killed) { KillTween(t, complete); n++; }
-            return n;
-        }
         public static int Kill(object target, bool complete = false)
         {
             int n = 0;
@@ -127,10 +117,7 @@ namespace DG.Tweening
         public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.independent = isIndependentUpdate; return t; }
         public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = Math.Max(0f, delay); return t; }
         public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
-        public static T SetLoops<T>(this T t, int loops, LoopType loopType = LoopType.Restart) where T : Tween
-        { t.loops = loops == 0 ? 1 : loops; t.loopType = loopType; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { t.onUpdate = action; return t; }
     }
 
     public static class ShortcutExtensions
@@ -145,21 +132,13 @@ namespace DG.Tweening
             Float(target, () => target.alpha, v => target.alpha = v, endValue, duration);
         public static Tweener DOFade(this Graphic target, float endValue, float duration) =>
             Float(target, () => target.color.a, v => target.color = WithAlpha(target.color, v), endValue, duration);
-        public static Tweener DOFade(this Material target, float endValue, float duration) =>
-            Float(target, () => target.color.a, v => target.color = WithAlpha(target.color, v), endValue, duration);
 
         public static Tweener DOScale(this Transform target, float endValue, float duration) => target.DOScale(Vector3.one * endValue, duration);
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration) =>
             Vec3(target, () => target.localScale, v => target.localScale = v, endValue, duration);
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) =>
-            Vec3(target, () => target.position, v => target.position = v, endValue, duration);
-        public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false) =>
-            Vec3(target, () => target.localPosition, v => target.localPosition = v, endValue, duration);
 
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>
             Rotate(target, false, endValue, duration, mode);
-        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>
-            Rotate(target, true, endValue, duration, mode);
         // Fast: shortest path. FastBeyond360: the Euler angles are interpolated as numbers, so
         // 5 * 360 + 60 makes five full turns. *AxisAdd: the angles are added to the start rotation.
         static Tweener Rotate(Transform tr, bool local, Vector3 end, float duration, RotateMode mode)
@@ -183,8 +162,6 @@ namespace DG.Tweening
             });
         }
 
-        public static Tweener DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false) =>
-            DOTween.Add(target, duration, () => { var a = target.anchoredPosition; return e => target.anchoredPosition = Vector2.LerpUnclamped(a, endValue, e); });
         public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration, bool snapping = false) =>
             Float(target, () => target.anchoredPosition.x, v => { var p = target.anchoredPosition; p.x = v; target.anchoredPosition = p; }, endValue, duration);
         public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration, bool snapping = false) =>
@@ -192,7 +169,6 @@ namespace DG.Tweening
 
         // Kills every tween of this target; with complete = false no OnComplete runs.
         public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target, complete);
-        public static int DOKill(this Material target, bool complete = false) => DOTween.Kill(target, complete);
     }
 
     static class Easing

@@ -11,7 +11,6 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
         public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000f;
 
         public float aspect => Screen.height > 0 ? Screen.width / (float)Screen.height : 1f;
         public int pixelWidth => Screen.width;
@@ -49,15 +48,7 @@ namespace UnityEngine
             var local = new Vector3((v.x - 0.5f) * 2f * h * aspect, (v.y - 0.5f) * 2f * h, v.z);
             return transform.position + transform.rotation * local;
         }
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            var v = WorldToViewportPoint(position);
-            return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
-        }
-        public Vector3 ScreenToWorldPoint(Vector3 p) =>
-            ViewportToWorldPoint(new Vector3(p.x / Math.Max(1, pixelWidth), p.y / Math.Max(1, pixelHeight), p.z));
         public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3(p.x / Math.Max(1, pixelWidth), p.y / Math.Max(1, pixelHeight), p.z);
-        public Vector3 ViewportToScreenPoint(Vector3 v) => new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
 
         // Orthographic: from the near plane along forward. Perspective: from the near plane away from the eye.
         public Ray ViewportPointToRay(Vector3 v)

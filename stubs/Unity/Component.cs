@@ -11,22 +11,13 @@ namespace UnityEngine
 
         public GameObject gameObject => _go;
         public Transform transform => _go?._transform;
-        public string tag { get => _go.tag; set => _go.tag = value; }
         internal override string GetName() => _go != null ? _go.name : base.GetName();
         internal override void SetName(string v) { if (_go != null) _go.name = v; else base.SetName(v); }
-        public bool CompareTag(string t) => _go.CompareTag(t);
 
-        public Component GetComponent(Type type) => _go.GetComponent(type);
         public T GetComponent<T>() => _go.GetComponent<T>();
-        public bool TryGetComponent<T>(out T component) => _go.TryGetComponent(out component);
-        public T[] GetComponents<T>() => _go.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => _go.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>(bool includeInactive = false) => _go.GetComponentInParent<T>(includeInactive);
-        public void SendMessage(string methodName) => _go.SendMessage(methodName);
-        public void SendMessage(string methodName, object value) => _go.SendMessage(methodName, value);
-        public void SendMessage(string methodName, object value, SendMessageOptions options) => _go.SendMessage(methodName, value, options);
-        public void SendMessage(string methodName, SendMessageOptions options) => _go.SendMessage(methodName, options);
     }
 
     public class Behaviour : Component
@@ -88,7 +79,6 @@ namespace UnityEngine
         public void StopCoroutine(string methodName) => Coroutines.Stop(this, c => c.methodName == methodName);
         public void StopCoroutine(IEnumerator routine) { if (routine != null) Coroutines.Stop(this, c => c.routine == routine); }
         public void StopCoroutine(Coroutine routine) { if (routine != null) Coroutines.Stop(this, c => c == routine); }
-        public void StopAllCoroutines() => Coroutines.Stop(this, c => true);
 
         // --- Invoke (scaled time) ---
         public void Invoke(string methodName, float time)
@@ -101,9 +91,5 @@ namespace UnityEngine
                 at = Time.timeAsDouble + Math.Max(0f, time)
             });
         }
-        public void CancelInvoke() => Engine.invokes.RemoveAll(e => ReferenceEquals(e.owner, this));
-        public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(e => ReferenceEquals(e.owner, this) && e.name == methodName);
-        public bool IsInvoking() => Engine.invokes.Exists(e => ReferenceEquals(e.owner, this));
-        public bool IsInvoking(string methodName) => Engine.invokes.Exists(e => ReferenceEquals(e.owner, this) && e.name == methodName);
     }
 }

@@ -17,7 +17,6 @@ namespace UnityEngine
         bool active = true;
         string _tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, Type.EmptyTypes) { }
         public GameObject(string name, params Type[] components)
         {
@@ -47,7 +46,6 @@ namespace UnityEngine
         public static GameObject CreatePrefab(string name) => new GameObject(name) { isPrefabRoot = true };
 
         public Transform transform => _transform;
-        public GameObject gameObject => this;
         public string tag { get => _tag; set => _tag = value ?? "Untagged"; }
         public bool CompareTag(string t) => _tag == t;
         public int layer { get; set; }
@@ -140,8 +138,6 @@ namespace UnityEngine
             return null;
         }
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
-        public T[] GetComponents<T>() => Collect<T>(false, true, false).ToArray();
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             var l = Collect<T>(true, includeInactive, true);
@@ -180,7 +176,6 @@ namespace UnityEngine
         // --- Messages: every MonoBehaviour of the object, private methods too ---
         public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool found = false;
@@ -193,13 +188,5 @@ namespace UnityEngine
         // --- Find: active scene objects ---
         public static GameObject Find(string name) =>
             Engine.objects.Find(g => !g.destroyed && g.name == name && g.IsInScene && g.activeInHierarchy);
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            var all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-        public static GameObject[] FindGameObjectsWithTag(string tag) =>
-            Engine.objects.FindAll(g => !g.destroyed && g._tag == tag && g.IsInScene && g.activeInHierarchy).ToArray();
     }
 }

@@ -12,8 +12,6 @@ namespace UnityEngine
     public struct LayerMask
     {
         public int value;
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
 
         static readonly Dictionary<string, int> custom = new Dictionary<string, int>();
         static readonly string[] builtIn = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
@@ -30,12 +28,6 @@ namespace UnityEngine
             i = 8 + custom.Count;
             custom[layerName] = i;
             return i;
-        }
-        public static string LayerToName(int layer)
-        {
-            if (layer >= 0 && layer < builtIn.Length && builtIn[layer] != null) return builtIn[layer];
-            foreach (var kv in custom) if (kv.Value == layer) return kv.Key;
-            return "";
         }
         public static int GetMask(params string[] layerNames)
         {
@@ -61,8 +53,6 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; internal set; }
-        public Transform transform => collider != null ? collider.transform : null;
-        public Rigidbody rigidbody => collider != null ? collider.attachedRigidbody : null;
     }
 
     [Serializable]
@@ -71,7 +61,6 @@ namespace UnityEngine
         public Vector3 center;
         public Vector3 extents;
         public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-        public Vector3 size { get => extents * 2f; set => extents = value * 0.5f; }
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
         public bool Contains(Vector3 p) =>
@@ -81,9 +70,6 @@ namespace UnityEngine
     public abstract class Collider : Component
     {
         internal bool _enabled = true;
-        public bool enabled { get => _enabled; set => _enabled = value; }
-        public bool isTrigger { get; set; }
-        public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>(true);
         public abstract Bounds bounds { get; }
         // Distance along the (normalized) ray, or -1.
         internal abstract float Cast(Ray ray, out Vector3 normal);
@@ -130,14 +116,9 @@ namespace UnityEngine
     {
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
-        public const int AllLayers = ~0;
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
-            Raycast(new Ray(origin, direction), out _, maxDistance, layerMask);
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
             Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) =>
-            Raycast(ray, out _, maxDistance, layerMask);
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
             var hits = Cast(ray, maxDistance, layerMask);
@@ -182,16 +163,12 @@ namespace UnityEngine
     {
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
-        public float mass { get => _mass; set => _mass = Math.Max(1e-7f, value); }
         float _mass = 1f;
         public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
         public float maxAngularVelocity { get; set; } = 7f;
         public bool isKinematic { get; set; }
-        public bool useGravity { get; set; }
         public RigidbodyConstraints constraints { get; set; }
-        public Vector3 position { get => transform.position; set => transform.position = value; }
-        public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
         [NonSerialized] Vector3 dv, dw;                  // pending velocity / angular velocity changes
         [NonSerialized] Vector3? movePos;
         [NonSerialized] Quaternion? moveRot;
@@ -205,10 +182,6 @@ namespace UnityEngine
             _ => f
         };
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) => dv += Change(force, mode);
-        public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(force), mode);
-        public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force) => dw += Change(torque, mode);
-        public void MovePosition(Vector3 position) => movePos = position;
-        public void MoveRotation(Quaternion rot) => moveRot = rot;
 
         internal static void StepAll(float dt)
         {
@@ -254,8 +227,5 @@ namespace UnityEngine
         }
         public GameObject gameObject { get; }
         public Vector3 relativeVelocity { get; }
-        public Transform transform => gameObject != null ? gameObject.transform : null;
-        public Collider collider => gameObject != null ? gameObject.GetComponent<Collider>() : null;
-        public Rigidbody rigidbody => gameObject != null ? gameObject.GetComponentInParent<Rigidbody>(true) : null;
     }
 }

@@ -27,7 +27,6 @@ namespace UnityEngine
         }
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-        public static Object Load(string path) => Load(path, typeof(Object));
         // A registered asset; else a ScriptableObject read from <app dir>/Resources/<path>.json; else null.
         public static Object Load(string path, Type type)
         {
@@ -53,41 +52,19 @@ namespace UnityEngine
     {
         public int width { get; set; }
         public int height { get; set; }
-        public Texture() { }
-        public Texture(string name, int width = 0, int height = 0) { this.name = name; this.width = width; this.height = height; }
-    }
-
-    public class Texture2D : Texture
-    {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-        public Texture2D(string name, int width = 0, int height = 0) : base(name, width, height) { }
     }
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
-        public Sprite() { }
-        public Sprite(string name, float width = 0, float height = 0) { this.name = name; rect = new Rect(0, 0, width, height); }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
     }
 
     public class Material : Object
     {
-        public Texture mainTexture { get; set; }
-        public Color color { get; set; } = Color.white;
-        public Material() { }
-        public Material(string name) { this.name = name; }
-        public Material(Material source) { name = source.name; mainTexture = source.mainTexture; color = source.color; }
     }
 
     public class Font : Object
     {
-        public Font() { }
-        public Font(string name) { this.name = name; }
     }
 
     public class AudioClip : Object
@@ -102,8 +79,6 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
-        public float volume { get => _volume; set => _volume = Mathf.Clamp01(value); }
-        float _volume = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
@@ -132,13 +107,5 @@ namespace UnityEngine
             playing = true; startTime = Now; startFrame = Time.frameCount;
         }
         public void Stop() { playing = false; oneShotEnd = -1; oneShotFrame = -1; }
-        public void Pause() => playing = false;
-        public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-            if (clip == null || !isActiveAndEnabled) return;
-            oneShotFrame = Time.frameCount;
-            oneShotEnd = Math.Max(oneShotEnd, Now + clip.length);
-        }
     }
 }

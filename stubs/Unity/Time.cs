@@ -31,10 +31,8 @@ namespace UnityEngine
         public static float fixedDeltaTime { get => fixedDt; set => fixedDt = Math.Max(0.0001f, value); }
         public static float fixedUnscaledDeltaTime => scale > 0 ? fixedDt / scale : fixedDt;
         public static float timeScale { get => scale; set => scale = Math.Max(0f, value); }
-        public static float time => (float)now;
         public static double timeAsDouble => now;
         public static float unscaledTime => (float)unscaledNow;
-        public static float realtimeSinceStartup => (float)unscaledNow;
         public static double realtimeSinceStartupAsDouble => unscaledNow;
         public static int frameCount { get; private set; }
     }
@@ -78,12 +76,7 @@ namespace UnityEngine
         // Public setter for the host and tests.
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static string persistentDataPath { get; internal set; } = "";
-        public static bool isPlaying => true;
-        public static bool isEditor => platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor || platform == RuntimePlatform.LinuxEditor;
-        public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
-        public static string version { get; set; } = "1.0";
         public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
-        public static void Quit() => Debug.Log("Application.Quit");
         internal static void Reset()
         {
             targetFrameRate = -1; platform = RuntimePlatform.Android;
@@ -105,23 +98,9 @@ namespace UnityEngine
             Engine.Log.Add(line);
         }
         public static void Log(object message) => Write(Text(message));
-        public static void Log(object message, Object context) => Write(Text(message));
-        public static void LogFormat(string format, params object[] args) => Write(string.Format(CultureInfo.InvariantCulture, format, args));
         public static void LogWarning(object message) => Write("Warning: " + Text(message));
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Write("Error: " + Text(message));
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception e) => Write("Exception: " + e);
-        public static void LogException(Exception e, Object context) => LogException(e);
-        public static void Assert(bool condition) { if (!condition) Write("Assertion failed"); }
-        public static void Assert(bool condition, object message) { if (!condition) Write("Assertion failed: " + Text(message)); }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
         public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration, bool depthTest) { }
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
     }
 }

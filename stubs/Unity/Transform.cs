@@ -6,8 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum Space { World = 0, Self = 1 }
-
     public class Transform : Component, IEnumerable
     {
         internal Vector3 _localPosition;
@@ -39,7 +37,6 @@ namespace UnityEngine
 
         public Vector3 forward { get => rotation * Vector3.forward; set => rotation = Quaternion.LookRotation(value); }
         public Vector3 right { get => rotation * Vector3.right; set => rotation = Quaternion.FromToRotation(Vector3.right, value); }
-        public Vector3 up { get => rotation * Vector3.up; set => rotation = Quaternion.FromToRotation(Vector3.up, value); }
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -56,34 +53,8 @@ namespace UnityEngine
             Vector3 r = _localRotation * Vector3.Scale(_localScale, v);
             return _parent == null ? r : _parent.TransformVector(r);
         }
-        public Vector3 InverseTransformVector(Vector3 v)
-        {
-            Vector3 r = _parent == null ? v : _parent.InverseTransformVector(v);
-            return DivScale(Quaternion.Inverse(_localRotation) * r);
-        }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
         Vector3 DivScale(Vector3 v) => new Vector3(_localScale.x == 0 ? 0 : v.x / _localScale.x,
             _localScale.y == 0 ? 0 : v.y / _localScale.y, _localScale.z == 0 ? 0 : v.z / _localScale.z);
-
-        public void Translate(Vector3 t, Space relativeTo = Space.Self) =>
-            position += relativeTo == Space.Self ? TransformDirection(t) : t;
-        public void Translate(float x, float y, float z, Space relativeTo = Space.Self) => Translate(new Vector3(x, y, z), relativeTo);
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
-        {
-            var q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRotation = _localRotation * q;
-            else rotation = q * rotation;
-        }
-        public void Rotate(float x, float y, float z, Space relativeTo = Space.Self) => Rotate(new Vector3(x, y, z), relativeTo);
-        public void LookAt(Transform target) { if (target != null) LookAt(target.position, Vector3.up); }
-        public void LookAt(Transform target, Vector3 worldUp) { if (target != null) LookAt(target.position, worldUp); }
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-        {
-            Vector3 d = worldPosition - position;
-            if (d.sqrMagnitude > 1e-12f) rotation = Quaternion.LookRotation(d, worldUp);
-        }
 
         // --- Hierarchy ---
         public Transform parent { get => _parent; set => SetParent(value, true); }
@@ -109,7 +80,6 @@ namespace UnityEngine
             }
             Engine.RefreshTree(_go);
         }
-        public Transform root { get { var t = this; while (t._parent != null) t = t._parent; return t; } }
         public int childCount => _children.Count;
         public Transform GetChild(int index) => _children[index];
         public bool IsChildOf(Transform p)
@@ -138,7 +108,6 @@ namespace UnityEngine
             l.Remove(this);
             l.Insert(Math.Clamp(index, 0, l.Count), this);
         }
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
         public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
     }
@@ -158,9 +127,5 @@ namespace UnityEngine
         }
         public Vector3 anchoredPosition3D { get => _localPosition; set => _localPosition = value; }
         public Vector2 sizeDelta { get => _sizeDelta; set => _sizeDelta = value; }
-        public Vector2 pivot { get => _pivot; set => _pivot = value; }
-        public Vector2 anchorMin { get => _anchorMin; set => _anchorMin = value; }
-        public Vector2 anchorMax { get => _anchorMax; set => _anchorMax = value; }
-        public Rect rect => new Rect(-_pivot.x * _sizeDelta.x, -_pivot.y * _sizeDelta.y, _sizeDelta.x, _sizeDelta.y);
     }
 }
