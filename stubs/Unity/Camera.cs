@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (not Unity's code): Camera (projection maths only, no rendering).
 // The camera looks along its transform's forward; viewport (0,0) is bottom-left, (1,1) top-right;
-// screen points are viewport points times the screen size.
+// screen points are viewport points times the screen size. Only the orthographic projection is
+// computed (the scene's camera is orthographic); `orthographic` is stored, not read.
 using System;
 
 namespace UnityEngine
@@ -9,7 +10,6 @@ namespace UnityEngine
     {
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
-        public float fieldOfView { get; set; } = 60f;
         public float nearClipPlane { get; set; } = 0.3f;
 
         public float aspect => Screen.height > 0 ? Screen.width / (float)Screen.height : 1f;
@@ -31,31 +31,27 @@ namespace UnityEngine
             }
         }
 
-        // Half height of the view at camera-space depth z.
-        float HalfHeight(float z) => orthographic ? orthographicSize : z * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
             var t = transform;
             Vector3 local = Quaternion.Inverse(t.rotation) * (position - t.position);
-            float h = HalfHeight(local.z);
+            float h = orthographicSize;
             if (Math.Abs(h) < 1e-12f) return new Vector3(0.5f, 0.5f, local.z);
             return new Vector3(0.5f + local.x / (2f * h * aspect), 0.5f + local.y / (2f * h), local.z);
         }
         public Vector3 ViewportToWorldPoint(Vector3 v)
         {
-            float h = HalfHeight(v.z);
+            float h = orthographicSize;
             var local = new Vector3((v.x - 0.5f) * 2f * h * aspect, (v.y - 0.5f) * 2f * h, v.z);
             return transform.position + transform.rotation * local;
         }
         public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3(p.x / Math.Max(1, pixelWidth), p.y / Math.Max(1, pixelHeight), p.z);
 
-        // Orthographic: from the near plane along forward. Perspective: from the near plane away from the eye.
+        // From the near plane along forward.
         public Ray ViewportPointToRay(Vector3 v)
         {
             Vector3 origin = ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane));
-            if (orthographic) return new Ray(origin, transform.forward);
-            return new Ray(origin, origin - transform.position);
+            return new Ray(origin, transform.forward);
         }
         public Ray ScreenPointToRay(Vector3 p) => ViewportPointToRay(ScreenToViewportPoint(p));
     }

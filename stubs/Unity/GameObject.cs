@@ -6,8 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
-
     public sealed class GameObject : Object
     {
         internal readonly List<Component> components = new List<Component>();
@@ -174,14 +172,13 @@ namespace UnityEngine
         }
 
         // --- Messages: every MonoBehaviour of the object, private methods too ---
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        public void SendMessage(string methodName) => SendMessage(methodName, null);
+        public void SendMessage(string methodName, object value)
         {
             bool found = false;
             foreach (var c in components.ToArray())
                 if (c is MonoBehaviour mb && !mb.destroyed) found |= Engine.CallMessage(mb, methodName, value);
-            if (!found && options == SendMessageOptions.RequireReceiver)
+            if (!found)
                 Debug.LogError($"SendMessage {methodName} has no receiver!");
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (not Unity's code): vectors, Mathf, Rect.
+// Stand-in for the Unity engine (not Unity's code): vectors, Mathf.
 using System;
 using System.Globalization;
 
@@ -87,16 +87,9 @@ namespace UnityEngine
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1})", x, y, z);
     }
 
-    [Serializable]
-    public struct Rect
-    {
-        public float x, y, width, height;
-    }
-
     public static class Mathf
     {
         public const float PI = (float)Math.PI;
-        public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
         public const float Infinity = float.PositiveInfinity;
         public static readonly float Epsilon = float.Epsilon;

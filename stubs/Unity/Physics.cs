@@ -11,8 +11,6 @@ namespace UnityEngine
     [Serializable]
     public struct LayerMask
     {
-        public int value;
-
         static readonly Dictionary<string, int> custom = new Dictionary<string, int>();
         static readonly string[] builtIn = { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI" };
         internal static void Clear() => custom.Clear();
@@ -52,7 +50,6 @@ namespace UnityEngine
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
         public float distance { get; set; }
-        public Collider collider { get; internal set; }
     }
 
     [Serializable]
@@ -69,8 +66,6 @@ namespace UnityEngine
 
     public abstract class Collider : Component
     {
-        internal bool _enabled = true;
-        public abstract Bounds bounds { get; }
         // Distance along the (normalized) ray, or -1.
         internal abstract float Cast(Ray ray, out Vector3 normal);
     }
@@ -79,7 +74,7 @@ namespace UnityEngine
     {
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
-        public override Bounds bounds
+        public Bounds bounds
         {
             get
             {
@@ -126,7 +121,7 @@ namespace UnityEngine
             return hits.Count > 0;
         }
 
-        // Enabled colliders of active scene objects whose layer is in the mask, nearest first.
+        // Colliders of active scene objects whose layer is in the mask, nearest first.
         static List<RaycastHit> Cast(Ray ray, float maxDistance, int layerMask)
         {
             var hits = new List<RaycastHit>();
@@ -136,10 +131,10 @@ namespace UnityEngine
                 if (go.destroyed || (layerMask & (1 << go.layer)) == 0 || !go.activeInHierarchy || !go.IsInScene) continue;
                 foreach (var c in go.components)
                 {
-                    if (!(c is Collider col) || col.destroyed || !col._enabled) continue;
+                    if (!(c is Collider col) || col.destroyed) continue;
                     float d = col.Cast(ray, out var n);
                     if (d < 0 || d > maxDistance) continue;
-                    hits.Add(new RaycastHit { point = ray.GetPoint(d), normal = n, distance = d, collider = col });
+                    hits.Add(new RaycastHit { point = ray.GetPoint(d), normal = n, distance = d });
                 }
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
@@ -147,41 +142,30 @@ namespace UnityEngine
         }
     }
 
-    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
+    public enum ForceMode { Force = 0, Acceleration = 5 }
 
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezePosition = 14,
-        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112, FreezeAll = 126
+        FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
+        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112
     }
 
     // Each fixed step (not kinematic): forces, drag (v *= 1 / (1 + drag * dt)), constraints, then the
     // transform moves by velocity * dt and turns by angularVelocity (rad/s) * dt. No gravity.
-    // Torque is divided by the mass (no inertia tensor).
     public class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
-        float _mass = 1f;
         public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
         public float maxAngularVelocity { get; set; } = 7f;
         public bool isKinematic { get; set; }
         public RigidbodyConstraints constraints { get; set; }
-        [NonSerialized] Vector3 dv, dw;                  // pending velocity / angular velocity changes
-        [NonSerialized] Vector3? movePos;
-        [NonSerialized] Quaternion? moveRot;
+        [NonSerialized] Vector3 dv;                      // pending velocity change
 
-        // Velocity change from a force in the given mode, applied at the next fixed step.
-        Vector3 Change(Vector3 f, ForceMode mode) => mode switch
-        {
-            ForceMode.Force => f * (Time.fixedDeltaTime / _mass),
-            ForceMode.Acceleration => f * Time.fixedDeltaTime,
-            ForceMode.Impulse => f / _mass,
-            _ => f
-        };
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) => dv += Change(force, mode);
+        // Applied at the next fixed step. The mass is 1, so Force and Acceleration change the velocity alike.
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) => dv += force * Time.fixedDeltaTime;
 
         internal static void StepAll(float dt)
         {
@@ -195,12 +179,10 @@ namespace UnityEngine
 
         void Step(float dt)
         {
-            if (movePos.HasValue) { transform.position = movePos.Value; movePos = null; }
-            if (moveRot.HasValue) { transform.rotation = moveRot.Value; moveRot = null; }
-            if (isKinematic) { dv = dw = Vector3.zero; return; }
+            if (isKinematic) { dv = Vector3.zero; return; }
             Vector3 v = (velocity + dv) * (1f / (1f + drag * dt));
-            Vector3 w = (angularVelocity + dw) * (1f / (1f + angularDrag * dt));
-            dv = dw = Vector3.zero;
+            Vector3 w = angularVelocity * (1f / (1f + angularDrag * dt));
+            dv = Vector3.zero;
             var k = constraints;
             if ((k & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0;
             if ((k & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;

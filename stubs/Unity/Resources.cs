@@ -50,13 +50,10 @@ namespace UnityEngine
 
     public class Texture : Object
     {
-        public int width { get; set; }
-        public int height { get; set; }
     }
 
     public class Sprite : Object
     {
-        public Rect rect { get; private set; }
     }
 
     public class Material : Object
@@ -73,9 +70,8 @@ namespace UnityEngine
         public AudioClip(string name = "", float length = 0f) { this.name = name; this.length = length; }
     }
 
-    // isPlaying: true after Play until Stop, Pause or until the clip's length of scaled time has
+    // isPlaying: true after Play until Stop or until the clip's length of scaled time has
     // passed (a clip of length 0 plays for the frame of Play); a looping source plays until stopped.
-// Pause stops the clip (there is no UnPause).
     public class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
@@ -85,8 +81,6 @@ namespace UnityEngine
         [NonSerialized] bool playing;
         [NonSerialized] double startTime;
         [NonSerialized] int startFrame;
-        [NonSerialized] double oneShotEnd = -1;
-        [NonSerialized] int oneShotFrame = -1;
 
         static double Now => Time.timeAsDouble;
         double Length => clip == null ? 0 : clip.length / Math.Max(0.01f, Math.Abs(pitch));
@@ -95,9 +89,7 @@ namespace UnityEngine
         {
             get
             {
-                bool main = playing && clip != null && (loop || Time.frameCount == startFrame || Now - startTime < Length);
-                bool shot = oneShotFrame == Time.frameCount || Now < oneShotEnd;
-                return main || shot;
+                return playing && clip != null && (loop || Time.frameCount == startFrame || Now - startTime < Length);
             }
         }
 
@@ -106,6 +98,6 @@ namespace UnityEngine
             if (!isActiveAndEnabled) return;
             playing = true; startTime = Now; startFrame = Time.frameCount;
         }
-        public void Stop() { playing = false; oneShotEnd = -1; oneShotFrame = -1; }
+        public void Stop() { playing = false; }
     }
 }

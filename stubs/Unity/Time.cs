@@ -39,7 +39,7 @@ namespace UnityEngine
 
     public enum ScreenOrientation
     {
-        Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, Landscape = 3, LandscapeRight = 4, AutoRotation = 5
+        Portrait = 1, LandscapeLeft = 3, Landscape = 3, LandscapeRight = 4
     }
 
     public static class SleepTimeout
@@ -53,12 +53,11 @@ namespace UnityEngine
     {
         public static int width { get; set; }
         public static int height { get; set; }
-        public static float dpi { get; set; }
         public static ScreenOrientation orientation { get; set; }
         public static int sleepTimeout { get; set; }
         internal static void Reset()
         {
-            width = 1080; height = 1920; dpi = 420; orientation = ScreenOrientation.Portrait;
+            width = 1080; height = 1920; orientation = ScreenOrientation.Portrait;
             sleepTimeout = SleepTimeout.SystemSetting;
         }
         static Screen() => Reset();
@@ -66,8 +65,7 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8,
-        Android = 11, LinuxPlayer = 13, LinuxEditor = 16
+        IPhonePlayer = 8, Android = 11
     }
 
     public static class Application

@@ -52,6 +52,7 @@ namespace UnityEngine.UI
         public virtual Color color { get => _color; set => _color = value; }
         Color _color = Color.white;
         public RectTransform rectTransform => transform as RectTransform;
+        // The placeholder sprites have no pixel size, so there is nothing to size from.
         public virtual void SetNativeSize() { }
     }
 
@@ -62,17 +63,8 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public Sprite sprite { get; set; }
-        Sprite _override;
-        public Sprite overrideSprite { get => _override ?? sprite; set => _override = value; }
         float _fill = 1f;
         public float fillAmount { get => _fill; set => _fill = Mathf.Clamp01(value); }
-        // Sets the size from the sprite's pixel size when it is known.
-        public override void SetNativeSize()
-        {
-            var s = overrideSprite;
-            if (s != null && s.rect.width > 0 && s.rect.height > 0 && rectTransform != null)
-                rectTransform.sizeDelta = new Vector2(s.rect.width, s.rect.height);
-        }
     }
 
     public class RawImage : MaskableGraphic
