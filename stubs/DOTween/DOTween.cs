@@ -14,11 +14,9 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic,
-        InQuart, OutQuart, InOutQuart, InExpo, OutExpo, InOutExpo, InCirc, OutCirc, InOutCirc, InBack, OutBack, InOutBack
+        Unset, OutCirc
     }
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
-    public enum LoopType { Restart, Yoyo, Incremental }
+    public enum RotateMode { Fast, FastBeyond360 }
 
     public abstract class Tween
     {
@@ -26,9 +24,7 @@ namespace DG.Tweening
         internal float duration, delay, elapsed;
         internal Ease ease = Ease.Unset;
         internal bool independent, killed, started;
-        internal int loops = 1;
-        internal LoopType loopType;
-        internal TweenCallback onComplete, onUpdate;
+        internal TweenCallback onComplete;
         internal abstract void Begin();
         internal abstract void Apply(float t);
     }
@@ -47,7 +43,6 @@ namespace DG.Tweening
 
     public static class DOTween
     {
-        public static Ease defaultEaseType = Ease.OutQuad;
         static readonly List<Tween> tweens = new List<Tween>();
 
         internal static Tweener Add(object target, float duration, Func<Action<float>> begin)
@@ -57,31 +52,15 @@ namespace DG.Tweening
             return t;
         }
 
-        public static int Kill(object target, bool complete = false)
+        public static int Kill(object target)
         {
             int n = 0;
             foreach (var t in tweens.ToArray())
-                if (!t.killed && Equals(t.target, target)) { KillTween(t, complete); n++; }
+                if (!t.killed && Equals(t.target, target)) { t.killed = true; tweens.Remove(t); n++; }
             return n;
         }
 
-        // complete = true: jump to the end value and run OnComplete.
-        internal static void KillTween(Tween t, bool complete)
-        {
-            if (t.killed) return;
-            t.killed = true;
-            tweens.Remove(t);
-            if (complete)
-            {
-                if (!t.started) { t.started = true; t.Begin(); }
-                t.Apply(EndFraction(t));
-                t.onComplete?.Invoke();
-            }
-        }
-
         internal static void Clear() { foreach (var t in tweens) t.killed = true; tweens.Clear(); }
-
-        static float EndFraction(Tween t) => t.loopType == LoopType.Yoyo && t.loops > 0 && t.loops % 2 == 0 ? 0f : 1f;
 
         // Called by Engine.Step once a frame.
         internal static void Update()
@@ -94,20 +73,15 @@ namespace DG.Tweening
                 if (t.elapsed < t.delay) continue;
                 if (!t.started) { t.started = true; t.Begin(); }
                 float p = t.elapsed - t.delay;
-                if (t.loops > 0 && p >= t.duration * t.loops)
+                if (p >= t.duration)
                 {
-                    t.Apply(EndFraction(t));
-                    t.onUpdate?.Invoke();
+                    t.Apply(1f);
                     t.killed = true;
                     tweens.Remove(t);
                     t.onComplete?.Invoke();
                     continue;
                 }
-                float local = t.duration > 0 ? p % t.duration / t.duration : 1f;
-                int loop = t.duration > 0 ? (int)(p / t.duration) : 0;
-                if (t.loopType == LoopType.Yoyo && loop % 2 == 1) local = 1f - local;
-                t.Apply(Easing.Evaluate(t.ease == Ease.Unset ? defaultEaseType : t.ease, local));
-                t.onUpdate?.Invoke();
+                t.Apply(Easing.Evaluate(t.ease, p / t.duration));
             }
         }
     }
@@ -138,23 +112,20 @@ namespace DG.Tweening
             Vec3(target, () => target.localScale, v => target.localScale = v, endValue, duration);
 
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>
-            Rotate(target, false, endValue, duration, mode);
+            Rotate(target, endValue, duration, mode);
         // Fast: shortest path. FastBeyond360: the Euler angles are interpolated as numbers, so
-        // 5 * 360 + 60 makes five full turns. *AxisAdd: the angles are added to the start rotation.
-        static Tweener Rotate(Transform tr, bool local, Vector3 end, float duration, RotateMode mode)
+        // 5 * 360 + 60 makes five full turns.
+        static Tweener Rotate(Transform tr, Vector3 end, float duration, RotateMode mode)
         {
-            Func<Quaternion> get = local ? () => tr.localRotation : () => tr.rotation;
-            Action<Quaternion> set = local ? q => tr.localRotation = q : q => tr.rotation = q;
+            Action<Quaternion> set = q => tr.rotation = q;
             return DOTween.Add(tr, duration, () =>
             {
-                Quaternion a = get();
+                Quaternion a = tr.rotation;
                 switch (mode)
                 {
                     case RotateMode.FastBeyond360:
                         Vector3 ea = a.eulerAngles;
                         return e => set(Quaternion.Euler(Vector3.LerpUnclamped(ea, end, e)));
-                    case RotateMode.WorldAxisAdd: return e => set(Quaternion.Euler(end * e) * a);
-                    case RotateMode.LocalAxisAdd: return e => set(a * Quaternion.Euler(end * e));
                     default:
                         Quaternion b = Quaternion.Euler(end);
                         return e => set(e == 1f ? b : Quaternion.SlerpUnclamped(a, b, e));
@@ -167,49 +138,19 @@ namespace DG.Tweening
         public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration, bool snapping = false) =>
             Float(target, () => target.anchoredPosition.y, v => { var p = target.anchoredPosition; p.y = v; target.anchoredPosition = p; }, endValue, duration);
 
-        // Kills every tween of this target; with complete = false no OnComplete runs.
-        public static int DOKill(this Component target, bool complete = false) => DOTween.Kill(target, complete);
+        // Kills every tween of this target; no OnComplete runs.
+        public static int DOKill(this Component target) => DOTween.Kill(target);
     }
 
     static class Easing
     {
-        const float C1 = 1.70158f, C2 = C1 * 1.525f, C3 = C1 + 1f;
-
-        static float Pow(float x, float p) => (float)Math.Pow(x, p);
-        static float Sin(float x) => (float)Math.Sin(x);
-        static float Cos(float x) => (float)Math.Cos(x);
         static float Sqrt(float x) => (float)Math.Sqrt(Math.Max(0, x));
+        // Unset is DOTween's default ease, OutQuad.
         internal static float Evaluate(Ease e, float x)
         {
-            const float PI = (float)Math.PI;
             switch (e)
             {
-                case Ease.Linear: return x;
-                case Ease.InSine: return 1 - Cos(x * PI / 2);
-                case Ease.OutSine: return Sin(x * PI / 2);
-                case Ease.InOutSine: return -(Cos(PI * x) - 1) / 2;
-                case Ease.InQuad: return x * x;
-                case Ease.OutQuad: return 1 - (1 - x) * (1 - x);
-                case Ease.InOutQuad: return x < 0.5f ? 2 * x * x : 1 - Pow(-2 * x + 2, 2) / 2;
-                case Ease.InCubic: return x * x * x;
-                case Ease.OutCubic: return 1 - Pow(1 - x, 3);
-                case Ease.InOutCubic: return x < 0.5f ? 4 * x * x * x : 1 - Pow(-2 * x + 2, 3) / 2;
-                case Ease.InQuart: return x * x * x * x;
-                case Ease.OutQuart: return 1 - Pow(1 - x, 4);
-                case Ease.InOutQuart: return x < 0.5f ? 8 * x * x * x * x : 1 - Pow(-2 * x + 2, 4) / 2;
-                case Ease.InExpo: return x == 0 ? 0 : Pow(2, 10 * x - 10);
-                case Ease.OutExpo: return x == 1 ? 1 : 1 - Pow(2, -10 * x);
-                case Ease.InOutExpo:
-                    return x == 0 ? 0 : x == 1 ? 1 : x < 0.5f ? Pow(2, 20 * x - 10) / 2 : (2 - Pow(2, -20 * x + 10)) / 2;
-                case Ease.InCirc: return 1 - Sqrt(1 - x * x);
                 case Ease.OutCirc: return Sqrt(1 - (x - 1) * (x - 1));
-                case Ease.InOutCirc: return x < 0.5f ? (1 - Sqrt(1 - 4 * x * x)) / 2 : (Sqrt(1 - Pow(-2 * x + 2, 2)) + 1) / 2;
-                case Ease.InBack: return C3 * x * x * x - C1 * x * x;
-                case Ease.OutBack: return 1 + C3 * Pow(x - 1, 3) + C1 * Pow(x - 1, 2);
-                case Ease.InOutBack:
-                    return x < 0.5f
-                        ? Pow(2 * x, 2) * ((C2 + 1) * 2 * x - C2) / 2
-                        : (Pow(2 * x - 2, 2) * ((C2 + 1) * (x * 2 - 2) + C2) + 2) / 2;
                 default: return 1 - (1 - x) * (1 - x);
             }
         }
