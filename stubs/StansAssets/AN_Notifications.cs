@@ -36,16 +36,14 @@ namespace SA.Android.App
         }
     }
 
-    /// <summary>Fires once after a delay counted from when SetDate is called.</summary>
+    /// <summary>Fires once after the delay given to SetDate.</summary>
     public class AN_AlarmNotificationTrigger
     {
         public TimeSpan Delay { get; private set; }
-        public DateTime DueTime { get; private set; }
 
         public void SetDate(TimeSpan delay)
         {
             Delay = delay;
-            DueTime = DateTime.Now + delay;
         }
     }
 

@@ -27,7 +27,7 @@ namespace SA.iOS.Foundation
 
         /// <summary>The stored value; for a missing key an object whose values are "", false and 0.</summary>
         public static ISN_NSKeyValueObject KeyValueStoreObjectForKey(string key)
-            => new ISN_NSKeyValueObject(key, Values.TryGetValue(key, out string text) ? text : "");
+            => new ISN_NSKeyValueObject(Values.TryGetValue(key, out string text) ? text : "");
 
         /// <summary>Writes the store to its file.</summary>
         public static void Synchronize() { table.Write(); }
@@ -38,13 +38,11 @@ namespace SA.iOS.Foundation
     {
         private static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
-        public ISN_NSKeyValueObject(string key, string value)
+        public ISN_NSKeyValueObject(string value)
         {
-            Key = key;
             StringValue = value ?? "";
         }
 
-        public string Key { get; }
         public string StringValue { get; }
         public bool BoolValue => StringValue == "true" || StringValue == "1";
         public int IntValue => int.TryParse(StringValue, NumberStyles.Integer, Inv, out int v) ? v : 0;

@@ -86,7 +86,7 @@ namespace UnityEngine
         {
             d._localPosition = s._localPosition; d._localRotation = s._localRotation; d._localScale = s._localScale;
             if (s is RectTransform rs && d is RectTransform rd)
-            { rd._sizeDelta = rs._sizeDelta; rd._pivot = rs._pivot; rd._anchorMin = rs._anchorMin; rd._anchorMax = rs._anchorMax; }
+            { rd._sizeDelta = rs._sizeDelta; }
         }
 
         static object Copy(object v, Dictionary<Object, Object> map, int depth)

@@ -87,7 +87,7 @@ namespace UnityEngine
             if (m == null) { Debug.LogError($"Trying to Invoke method: {GetType().Name}.{methodName} couldn't be called."); return; }
             Engine.invokes.Add(new Engine.InvokeEntry
             {
-                owner = this, name = methodName, method = m, frame = Time.frameCount,
+                owner = this, method = m, frame = Time.frameCount,
                 at = Time.timeAsDouble + Math.Max(0f, time)
             });
         }

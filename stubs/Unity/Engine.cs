@@ -25,7 +25,7 @@ namespace UnityEngine
 
         internal class InvokeEntry
         {
-            public MonoBehaviour owner; public string name; public MethodInfo method;
+            public MonoBehaviour owner; public MethodInfo method;
             public double at; public int frame;
         }
 
@@ -50,7 +50,6 @@ namespace UnityEngine
             Screen.Reset();
             Application.Reset();
             Random.InitState(DefaultSeed);
-            UnityEngine.EventSystems.EventSystem.current = null;
             if (!string.IsNullOrEmpty(dataPath)) Directory.CreateDirectory(dataPath);
             Application.persistentDataPath = dataPath;
             Log.Clear();

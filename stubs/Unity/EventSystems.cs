@@ -8,9 +8,6 @@ namespace UnityEngine.EventSystems
 
     public class EventSystem : UIBehaviour
     {
-        public static EventSystem current { get; set; }
-        void OnEnable() { if (current == null) current = this; }
-        void OnDisable() { if (current == this) current = null; }
     }
 
     public class BaseEventData

@@ -111,12 +111,12 @@ namespace UnityEngine
                 return null;
             }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (var req in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
-                {
-                    if (req == null) continue;
-                    if (req == typeof(RectTransform)) EnsureRectTransform();
-                    else if (GetComponent(req) == null && !req.IsAbstract) AddComponent(req);
-                }
+            {
+                var req = rc.m_Type0;
+                if (req == null) continue;
+                if (req == typeof(RectTransform)) EnsureRectTransform();
+                else if (GetComponent(req) == null && !req.IsAbstract) AddComponent(req);
+            }
             var c = CreateComponent(type);
             if (c is MonoBehaviour mb) Engine.Refresh(mb);
             return c;

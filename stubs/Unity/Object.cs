@@ -10,7 +10,6 @@ namespace UnityEngine
         int id = ++nextId;
         string objName = "";
         internal bool destroyed;
-        internal bool dontDestroyOnLoad;
 
         public string name { get => GetName(); set => SetName(value); }
         internal virtual string GetName() => objName;
@@ -36,7 +35,6 @@ namespace UnityEngine
             var c = (Object)MemberwiseClone();
             c.id = ++nextId;
             c.destroyed = false;
-            c.dontDestroyOnLoad = false;
             return c;
         }
 
@@ -59,12 +57,8 @@ namespace UnityEngine
             if (obj is null || obj.destroyed) return;
             Engine.pendingDestroy.Add((obj, Time.timeAsDouble + Math.Max(0f, t)));
         }
-        // Only a mark: Engine.Reset destroys these objects too.
-        public static void DontDestroyOnLoad(Object target)
-        {
-            if (target is Component c) target = c.gameObject;
-            if (!(target is null)) target.dontDestroyOnLoad = true;
-        }
+        // Nothing to do: no scene is unloaded, and Engine.Reset destroys these objects too.
+        public static void DontDestroyOnLoad(Object target) { }
 
         // --- Find: scene objects only (prefab assets are ignored) ---
         public static T FindObjectOfType<T>(bool includeInactive) where T : Object =>
@@ -113,7 +107,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute
     {
-        public Type m_Type0, m_Type1, m_Type2;
+        public Type m_Type0;
         public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
     }
 }

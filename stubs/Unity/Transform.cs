@@ -115,11 +115,10 @@ namespace UnityEngine
     public sealed class RectTransform : Transform
     {
         internal Vector2 _sizeDelta = new Vector2(100, 100);
-        internal Vector2 _pivot = new Vector2(0.5f, 0.5f), _anchorMin = new Vector2(0.5f, 0.5f), _anchorMax = new Vector2(0.5f, 0.5f);
 
         internal RectTransform() { }
 
-        // Anchors are stored values only: no layout, the anchored position is the local position.
+        // No layout: the anchored position is the local position.
         public Vector2 anchoredPosition
         {
             get => new Vector2(_localPosition.x, _localPosition.y);

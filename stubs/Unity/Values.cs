@@ -43,11 +43,11 @@ namespace UnityEngine
     [Serializable]
     public struct Keyframe
     {
-        public float time, value, inTangent, outTangent;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0; }
+        public float time, value;
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
-    // Evaluated linearly between keys (tangents are kept but not used) and clamped outside them.
+    // Evaluated linearly between keys and clamped outside them.
     [Serializable]
     public class AnimationCurve
     {
