@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine (not Unity's code): coroutines and yield instructions.
 // A coroutine runs at once up to its first yield; after that it is resumed by Engine.Step:
-// null / WaitForSeconds / custom instructions / nested routines after Update (from the next frame
-// on), WaitForFixedUpdate after the next fixed step, WaitForEndOfFrame at the end of the frame.
+// null / WaitForSeconds / custom instructions after Update (from the next frame on),
+// WaitForFixedUpdate after the next fixed step, WaitForEndOfFrame at the end of the frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,12 +19,11 @@ namespace UnityEngine
         internal Wait wait;
         internal double until;
         internal CustomYieldInstruction custom;
-        internal Coroutine child;
         internal int yieldFrame, yieldFixed, yieldEnd;
         internal Coroutine() { }
     }
 
-    internal enum Wait { Frame, Seconds, Custom, Routine, Fixed, EndOfFrame }
+    internal enum Wait { Frame, Seconds, Custom, Fixed, EndOfFrame }
 
     public sealed class WaitForSeconds : YieldInstruction
     {
@@ -104,26 +103,21 @@ namespace UnityEngine
             c.yieldFrame = Time.frameCount;
             c.yieldFixed = fixedStep;
             c.yieldEnd = endPass;
-            c.custom = null; c.child = null;
+            c.custom = null;
             switch (y)
             {
                 case WaitForSeconds w: c.wait = Wait.Seconds; c.until = Time.timeAsDouble + w.seconds; break;
                 case WaitForFixedUpdate _: c.wait = Wait.Fixed; break;
                 case WaitForEndOfFrame _: c.wait = Wait.EndOfFrame; break;
-                case Coroutine child: c.wait = Wait.Routine; c.child = child; break;
                 case CustomYieldInstruction cy:
                     c.wait = Wait.Custom; c.custom = cy;
                     if (cy is WaitForSecondsRealtime r) r.Prime(); // counts from the yield
-                    break;
-                case IEnumerator e:
-                    c.wait = Wait.Routine;
-                    c.child = c.owner.StartRoutine(e, null);
                     break;
                 default: c.wait = Wait.Frame; break;
             }
         }
 
-        // After Update: null, WaitForSeconds, custom instructions and nested routines.
+        // After Update: null, WaitForSeconds and custom instructions.
         internal static void RunFrame()
         {
             foreach (var c in all.ToArray())
@@ -134,7 +128,6 @@ namespace UnityEngine
                     Wait.Frame => true,
                     Wait.Seconds => Time.timeAsDouble >= c.until - 1e-9,
                     Wait.Custom => !c.custom.keepWaiting,
-                    Wait.Routine => c.child == null || c.child.done,
                     _ => false
                 };
                 if (ready) Advance(c);

@@ -39,8 +39,8 @@ namespace UnityEngine
     {
         Vector3 o, d;
         public Ray(Vector3 origin, Vector3 direction) { o = origin; d = direction.normalized; }
-        public Vector3 origin { get => o; set => o = value; }
-        public Vector3 direction { get => d; set => d = value.normalized; }
+        public Vector3 origin => o;
+        public Vector3 direction => d;
         public Vector3 GetPoint(float distance) => o + d * distance;
         public override string ToString() => $"Origin: {o}, Dir: {d}";
     }
@@ -151,7 +151,7 @@ namespace UnityEngine
         FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112
     }
 
-    // Each fixed step (not kinematic): forces, drag (v *= 1 / (1 + drag * dt)), constraints, then the
+    // Each fixed step: forces, drag (v *= 1 / (1 + drag * dt)), constraints, then the
     // transform moves by velocity * dt and turns by angularVelocity (rad/s) * dt. No gravity.
     public class Rigidbody : Component
     {
@@ -160,7 +160,6 @@ namespace UnityEngine
         public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
         public float maxAngularVelocity { get; set; } = 7f;
-        public bool isKinematic { get; set; }
         public RigidbodyConstraints constraints { get; set; }
         [NonSerialized] Vector3 dv;                      // pending velocity change
 
@@ -179,7 +178,6 @@ namespace UnityEngine
 
         void Step(float dt)
         {
-            if (isKinematic) { dv = Vector3.zero; return; }
             Vector3 v = (velocity + dv) * (1f / (1f + drag * dt));
             Vector3 w = angularVelocity * (1f / (1f + angularDrag * dt));
             dv = Vector3.zero;

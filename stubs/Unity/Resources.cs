@@ -75,7 +75,6 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
-        public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
         public bool mute { get; set; }
         [NonSerialized] bool playing;
@@ -83,7 +82,7 @@ namespace UnityEngine
         [NonSerialized] int startFrame;
 
         static double Now => Time.timeAsDouble;
-        double Length => clip == null ? 0 : clip.length / Math.Max(0.01f, Math.Abs(pitch));
+        double Length => clip == null ? 0 : clip.length;
 
         public bool isPlaying
         {

@@ -53,11 +53,9 @@ namespace UnityEngine
     {
         [SerializeField] List<Keyframe> m_Keys = new List<Keyframe>();
 
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-        public Keyframe[] keys
+        public AnimationCurve(params Keyframe[] keys)
         {
-            get => m_Keys.ToArray();
-            set { m_Keys = new List<Keyframe>(value ?? Array.Empty<Keyframe>()); m_Keys.Sort((p, q) => p.time.CompareTo(q.time)); }
+            m_Keys = new List<Keyframe>(keys ?? Array.Empty<Keyframe>()); m_Keys.Sort((p, q) => p.time.CompareTo(q.time));
         }
         public float Evaluate(float t)
         {
