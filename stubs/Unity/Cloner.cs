@@ -15,31 +15,18 @@ namespace UnityEngine
     {
         static readonly Assembly engine = typeof(Object).Assembly;
 
-        internal static Object Instantiate(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
+        internal static Object Instantiate(Object original, Transform parent, Vector3? pos, Quaternion? rot)
         {
             if (original is null || original.destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject srcRoot = original as GameObject ?? (original as Component)?._go;
             var map = new Dictionary<Object, Object>();
-            if (srcRoot == null)
-            {
-                Object copy;
-                if (original is ScriptableObject)
-                {
-                    copy = ScriptableObject.CreateInstance(original.GetType());
-                    CopyFields(original, copy, typeof(ScriptableObject), map);
-                }
-                else copy = original.ShallowCopy();
-                copy.name = original.name + "(Clone)";
-                return copy;
-            }
-
             var copyRoot = CopyTree(srcRoot._transform, null, map);
             copyRoot.name = srcRoot.name + "(Clone)";
             Transform t = copyRoot._transform, st = srcRoot._transform;
             var srcPos = st.position; var srcRot = st.rotation;
             if (parent != null) t.SetParent(parent, false);
             if (pos.HasValue) { t.position = pos.Value; t.rotation = rot.Value; }
-            else if (parent == null || worldStays) { t.position = srcPos; t.rotation = srcRot; }
+            else if (parent == null) { t.position = srcPos; t.rotation = srcRot; }
 
             foreach (var kv in map)
                 if (kv.Key is Component sc && !(sc is Transform)) CopyFields(sc, kv.Value, typeof(Component), map);

@@ -44,17 +44,16 @@ namespace UnityEngine
 
         // --- Coroutines ---
         public Coroutine StartCoroutine(IEnumerator routine) => StartRoutine(routine, null);
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
+        public Coroutine StartCoroutine(string methodName)
         {
-            var m = Engine.FindMethod(GetType(), methodName, value != null ? 1 : -1);
+            var m = Engine.FindMethod(GetType(), methodName, -1);
             if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
             {
                 Debug.LogError($"Coroutine '{methodName}' couldn't be started!");
                 return null;
             }
             if (!CanStart()) return null;
-            var args = m.GetParameters().Length == 1 ? new[] { value } : null;
+            var args = m.GetParameters().Length == 1 ? new object[] { null } : null;
             var routine = (IEnumerator)m.Invoke(this, BindingFlags.DoNotWrapExceptions, null, args, null);
             return StartRoutine(routine, methodName);
         }

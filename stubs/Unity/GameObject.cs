@@ -105,15 +105,9 @@ namespace UnityEngine
                 Debug.LogError($"AddComponent: cannot add '{type.Name}' to '{name}'");
                 return null;
             }
-            if (type.IsDefined(typeof(DisallowMultipleComponent), true) && GetComponent(type) != null)
-            {
-                Debug.LogWarning($"AddComponent: '{name}' already has a {type.Name}");
-                return null;
-            }
             foreach (RequireComponent rc in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 var req = rc.m_Type0;
-                if (req == null) continue;
                 if (req == typeof(RectTransform)) EnsureRectTransform();
                 else if (GetComponent(req) == null && !req.IsAbstract) AddComponent(req);
             }
@@ -138,10 +132,10 @@ namespace UnityEngine
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
-            var l = Collect<T>(true, includeInactive, true);
+            var l = Collect<T>(includeInactive, true);
             return l.Count > 0 ? l[0] : default;
         }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Collect<T>(true, includeInactive, false).ToArray();
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Collect<T>(includeInactive, false).ToArray();
         public T GetComponentInParent<T>(bool includeInactive = false)
         {
             for (var t = _transform; t != null; t = t._parent)
@@ -152,7 +146,7 @@ namespace UnityEngine
             }
             return default;
         }
-        List<T> Collect<T>(bool children, bool includeInactive, bool firstOnly)
+        List<T> Collect<T>(bool includeInactive, bool firstOnly)
         {
             var list = new List<T>();
             void Visit(GameObject g)
@@ -160,7 +154,6 @@ namespace UnityEngine
                 if (!includeInactive && !g.activeInHierarchy) return;
                 foreach (var c in g.components)
                     if (!c.destroyed && c is T t) { list.Add(t); if (firstOnly) return; }
-                if (!children) return;
                 foreach (var ch in g._transform._children)
                 {
                     if (firstOnly && list.Count > 0) return;

@@ -15,16 +15,15 @@ namespace UnityEngine
 {
     public static class JsonUtility
     {
-        static readonly JsonSerializerOptions compact = Make(false), pretty = Make(true);
+        static readonly JsonSerializerOptions compact = Make();
 
-        static JsonSerializerOptions Make(bool indented)
+        static JsonSerializerOptions Make()
         {
             var resolver = new DefaultJsonTypeInfoResolver();
             resolver.Modifiers.Add(Modify);
             return new JsonSerializerOptions
             {
                 IncludeFields = true,
-                WriteIndented = indented,
                 NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals,
                 TypeInfoResolver = resolver,
             };
@@ -93,23 +92,16 @@ namespace UnityEngine
         static bool IsSerializableElement(Type e) =>
             !e.IsArray && !(e.IsGenericType && e.GetGenericTypeDefinition() == typeof(List<>)) && IsSerializableType(e);
 
-        public static string ToJson(object obj) => ToJson(obj, false);
-        public static string ToJson(object obj, bool prettyPrint)
+        public static string ToJson(object obj)
         {
             if (obj == null) return "";
-            return JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? pretty : compact);
+            return JsonSerializer.Serialize(obj, obj.GetType(), compact);
         }
 
         public static T FromJson<T>(string json) => (T)FromJson(json, typeof(T));
         public static object FromJson(string json, Type type)
         {
             if (string.IsNullOrEmpty(json)) return null;
-            if (typeof(ScriptableObject).IsAssignableFrom(type))
-            {
-                var so = ScriptableObject.CreateInstance(type);
-                FromJsonOverwrite(json, so);
-                return so;
-            }
             return JsonSerializer.Deserialize(json, type, compact);
         }
 
