@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (not Unity's code): Color, Color32, Random, AnimationCurve.
+// Stand-in for the Unity engine (not Unity's code): Color, Random, AnimationCurve.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
