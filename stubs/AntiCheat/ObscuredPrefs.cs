@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using PluginStandIns;
-using UnityEngine;
 
 namespace CodeStage.AntiCheat.ObscuredTypes
 {

@@ -5,7 +5,6 @@
 using System.Collections.Generic;
 using System.Globalization;
 using PluginStandIns;
-using UnityEngine;
 
 namespace SA.iOS.Foundation
 {
