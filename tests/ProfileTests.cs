@@ -192,8 +192,9 @@ public class ProfileTests : SceneTest
         Release();
         Health enemy = EnemySpawnManager.Instance.Spawn(EShipType.Normal, 1).myHealth;
         enemy.transform.position = ship.transform.position + ship.transform.right * 15f;
-        Run(2f);
+        Run(6f);
         Assert.True(enemy.HP < enemy.HP_MAX);
+        Assert.NotEmpty(EnemySpawnManager.Instance.spawnEnemyList);
     }
 
     [Fact]
