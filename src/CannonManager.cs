@@ -56,7 +56,7 @@ public class CannonManager : MonoBehaviour
     /// Damage from the ship's attack and DamageFactor; the player's side adds the flag and crew
     /// attack bonuses, in percent.
     /// </summary>
-    public int Damage
+    private int Damage
     {
         get
         {
@@ -72,7 +72,7 @@ public class CannonManager : MonoBehaviour
     /// <summary>
     /// Seconds between shots; the player's side is faster by the flag and crew cooldown bonuses.
     /// </summary>
-    public float CoolTime
+    private float CoolTime
     {
         get
         {

@@ -3,7 +3,7 @@
 /// </summary>
 public static class ConstValue
 {
-    // Seconds a ship needs in port to heal from empty to full.
+    // Seconds the flagship needs to heal from empty to full (escorts: HealthRegenerationTimeSub).
     public const float HealthRegenerationTime = 400f;
     public const float HealthRegenerationTimeSub = 60f;
 

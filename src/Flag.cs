@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class Flag : MonoBehaviour
 {
-    public Material flagMaterial { get; private set; }
+    [HideInInspector] public Material flagMaterial;
 
     public void SetFlag(Material material)
     {

@@ -1,14 +1,11 @@
 using UnityEngine;
 
 /// <summary>
-/// The camera rig: keeps its offset from the target it follows.
+/// The camera rig: stays on the target it follows.
 /// </summary>
 public class FollowTarget : MonoBehaviour
 {
     public static FollowTarget Instance;
-
-    [SerializeField]
-    private Vector3 offset;
 
     private Transform target;
 
@@ -26,7 +23,7 @@ public class FollowTarget : MonoBehaviour
     {
         if (target != null)
         {
-            transform.position = target.position + offset;
+            transform.position = target.position;
         }
     }
 }

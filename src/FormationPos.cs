@@ -10,10 +10,8 @@ public class FormationPos : MonoBehaviour
     [SerializeField]
     private GameObject emptyObj;
 
-    public ShipSubController SubShip { get; private set; }
-
     /// <summary>
-    /// Puts the slot on the Formation layer so formation mode can pick slots by raycast.
+    /// Puts the slot on the Formation layer.
     /// </summary>
     public void SetLayer()
     {
@@ -22,7 +20,6 @@ public class FormationPos : MonoBehaviour
 
     public void SetStatus(ShipSubController subShip)
     {
-        SubShip = subShip;
         emptyObj.SetActive(subShip == null);
     }
 }

@@ -32,17 +32,21 @@ public class GameManager : MonoBehaviour
         Instance = this;
     }
 
-    private IEnumerator Start()
+    private void Start()
     {
         FlagManager.Instance.RefreshFlagAbility();
         TouchPad.Instance.pointerDownAction += LeaveIsland;
+        SpawnAtSavedIsland();
+    }
 
+    /// <summary>
+    /// The fleet starts at the last island's dock.
+    /// </summary>
+    private void SpawnAtSavedIsland()
+    {
         Island island = worldManager.GetIslandData(PlayerInfo.Instance.myData.selectedIslandId);
         SpawnPlayerShip(island.myDock.position, island.myDock.rotation);
-        // Docking waits a frame so the ship's Start has restored its saved HP before port regen
-        // looks at it.
-        yield return null;
-        InIsland(island.myDock);
+        StartCoroutine(DockNextFrame(island.myDock));
     }
 
     private void SpawnPlayerShip(Vector3 pos, Quaternion rot)
@@ -199,11 +203,13 @@ public class GameManager : MonoBehaviour
     {
         EnemySpawnManager.Instance.DestroyAllEnemies();
         ClearObjects();
-        Island island = worldManager.GetIslandData(PlayerInfo.Instance.myData.selectedIslandId);
-        SpawnPlayerShip(island.myDock.position, island.myDock.rotation);
-        StartCoroutine(DockNextFrame(island.myDock));
+        SpawnAtSavedIsland();
     }
 
+    /// <summary>
+    /// Docking waits a frame so the ship's Start has restored its saved HP before port regen
+    /// looks at it.
+    /// </summary>
     private IEnumerator DockNextFrame(Transform dock)
     {
         yield return null;

@@ -76,7 +76,7 @@ public class ShipBase : MonoBehaviour
     }
 
     /// <summary>
-    /// A ship removed without ShipDestroy, as escorts are on a respawn, takes its bar with it.
+    /// Every removed ship takes its health bar with it.
     /// </summary>
     private void OnDestroy()
     {

@@ -21,7 +21,6 @@ public class ShipEnemyController : MonoBehaviour
     private void Awake()
     {
         myShip = GetComponent<ShipBase>();
-        startPosition = transform.position;
     }
 
     private void Start()
@@ -30,7 +29,7 @@ public class ShipEnemyController : MonoBehaviour
     }
 
     /// <summary>
-    /// Escorts at the leader's model tier, placed behind it in turn to the right and left.
+    /// Escorts at the leader's model tier, placed behind it in turn to the left and right.
     /// </summary>
     public void SpawnSubShip(int count, EShipType type, Action<ShipBase> spawnAction)
     {
