@@ -1,5 +1,5 @@
 /// <summary>
-/// Whether a crew member is waiting on board or away.
+/// A crew member's status; on call is the only one the game sets.
 /// </summary>
 public enum ESailorStatus
 {

@@ -47,13 +47,10 @@ public class SailorDataManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Records that this crew type has been found at least once, and tells whether it had been before.
+    /// Records that this crew type has been found at least once.
     /// </summary>
-    public bool HaveCheck(ESailor id)
+    public void HaveCheck(ESailor id)
     {
-        string key = string.Format(HAVEKEY, id);
-        bool had = ObscuredPrefs.GetBool(key, false);
-        ObscuredPrefs.SetBool(key, true);
-        return had;
+        ObscuredPrefs.SetBool(string.Format(HAVEKEY, id), true);
     }
 }

@@ -1,5 +1,6 @@
 using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// One-time tutorials by key. A tutorial plays until its popup is closed; only then is it marked
@@ -12,7 +13,7 @@ public class TutorialManager : MonoBehaviour
     [SerializeField]
     private GameObject tutorialPopup;
     [SerializeField]
-    private UnityEngine.UI.Text tutorialText;
+    private Text tutorialText;
 
     private const string TUTORIALKEY = "Tutorial_{0}";
     private string playingKey;
