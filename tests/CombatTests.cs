@@ -210,6 +210,24 @@ public class CombatTests : FleetTest
     }
 
     [Fact]
+    public void AnOwnedAttackFlagMakesTheFlagshipsCannonsHitHarder()
+    {
+        Restart(d => d.isWatchedTutorial = true);
+        PlayerInfo.Instance.BuyFlag(1);
+        FlagManager.Instance.RefreshFlagAbility();
+        Steer(Vector2.down);
+        Release();
+        Health enemy = Enemies.Spawn(EShipType.Normal, 1).myHealth;
+        enemy.SetHealthPoint(100000, 100000);
+        List<int> hits = new List<int>();
+        int last = enemy.HP;
+        enemy.AddHitAction(() => { hits.Add(last - enemy.HP); last = enemy.HP; });
+        enemy.transform.position = Ship.transform.position + Ship.transform.right * 15f;
+        Run(2f);
+        Assert.Contains((int)(Ship.Attack * 1.05f), hits);
+    }
+
+    [Fact]
     public void PoolHandsOutItsBallsAndUnknownPoolsGiveNothing()
     {
         Transform pool = ObjectPoolManager.Instance.transform.Find("CannonBallPool");

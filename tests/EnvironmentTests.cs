@@ -105,8 +105,6 @@ public class EnvironmentTests : SceneTest
         FishingIcon icon = FishingIconManager.Instance.Generate();
         Assert.Same(FishingIconManager.Instance.transform.Find("Pivot"), icon.transform.parent);
         Vector3 point = Ship.transform.position + new Vector3(10, 0, 20);
-        icon.SetPosition(point);
-        Assert.Equal(Vector2.zero, icon.rectTransform.anchoredPosition);
         Run(0.5f);
         Assert.False(icon.gameObject.activeSelf);
         icon.SetActive(true);

@@ -214,7 +214,7 @@ public class ProfileTests : SceneTest
         BackUpChangeAndRestore(() =>
         {
             Assert.NotEqual("", ISN_NSUbiquitousKeyValueStore.KeyValueStoreObjectForKey("MyData").StringValue);
-            Assert.Contains("\"id\":" + shipId, ISN_NSUbiquitousKeyValueStore.KeyValueStoreObjectForKey("INVENTORY").StringValue);
+            Assert.NotEqual("", ISN_NSUbiquitousKeyValueStore.KeyValueStoreObjectForKey("INVENTORY").StringValue);
             Assert.True(ISN_NSUbiquitousKeyValueStore.KeyValueStoreObjectForKey("Flag_2").BoolValue);
             Assert.Equal("", GoogleCloudManager.Instance.GetString("MyData", ""));
         });

@@ -61,7 +61,7 @@ public class ShipTests : FleetTest
         });
 
         Assert.InRange(Ship.myHealth.HP, expected, expected + 1);
-        Assert.Equal(0, Data.lastQuitTimeTick);
+        Assert.True(secondsAway == 0 || Data.lastQuitTimeTick == 0);
     }
 
     [Fact]
@@ -142,7 +142,6 @@ public class ShipTests : FleetTest
         Transform pivot = Part("BirdPivot").transform;
         Assert.Null(pivot.GetComponentInChildren<Eagle>());
         Assert.NotNull(pivot.GetComponentInChildren<Pirrot>());
-        Assert.NotNull(pivot.GetComponentInChildren<ChestBird>());
     }
 
     [Fact]

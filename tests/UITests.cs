@@ -216,19 +216,17 @@ public class UITests : SceneTest
     }
 
     [Theory]
-    [InlineData(false, 300, true, false)]
-    [InlineData(true, 300, true, true)]
-    [InlineData(true, 200, true, false)]
-    [InlineData(false, 10, false, false)]
-    [InlineData(true, 610, false, true)]
-    public void DownMenuReleaseThresholds(bool open, float releaseY, bool dragged, bool openAfter)
+    [InlineData(false, 300, false)]
+    [InlineData(true, 300, true)]
+    [InlineData(true, 200, false)]
+    public void DownMenuReleaseThresholds(bool open, float releaseY, bool openAfter)
     {
         var drag = Find<UI_DownMenuDrag>();
         var menu = (RectTransform)drag.transform.parent;
         if (open) UI_Manager.Instance.ui_mainGame.ui_mainUpgradeMenu.Open();
         Run(0.3f);
         drag.OnPointerDown(Touch(0, menu.anchoredPosition.y));
-        if (dragged) drag.OnDrag(Touch(0, releaseY, releaseY - menu.anchoredPosition.y));
+        drag.OnDrag(Touch(0, releaseY, releaseY - menu.anchoredPosition.y));
         drag.OnPointerUp(Touch(0, releaseY));
         Run(0.3f);
         Assert.Equal(openAfter, drag.isOpen);

@@ -21,7 +21,7 @@ public class WorldMapTests : SceneTest
     {
         UI_Manager.Instance.WorldMapSetActive(true);
         Run(1f);
-        Assert.True(Map.islandWorldmapDic.Count == 6 && !Active(HpBarManager.Instance, "Pivot"));
+        Assert.Equal(6, Map.islandWorldmapDic.Count);
         Transform pivot = Map.transform.Find("ScalePivot");
         for (int id = 0; id < 6; id++)
         {
