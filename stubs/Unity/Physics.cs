@@ -1,8 +1,7 @@
 // Stand-in for the Unity engine (not Unity's code): layers, rays, colliders, Physics.Raycast,
 // Rigidbody and Collision. Only ray casts against box colliders (axis-aligned boxes: rotation is
 // ignored) and rigidbody motion from velocity and forces exist. There is no gravity,
-// no collision simulation and no triggers: the host sends OnCollisionEnter / OnTriggerEnter itself
-// through SendMessage.
+// no collision simulation and no triggers: the host sends OnCollisionEnter itself through SendMessage.
 using System;
 using System.Collections.Generic;
 
@@ -66,7 +65,7 @@ namespace UnityEngine
 
     public abstract class Collider : Component
     {
-        // Distance along the (normalized) ray, or -1.
+        // Distance along the (normalized) ray, or -1. As in Unity, a ray starting inside the collider misses it.
         internal abstract float Cast(Ray ray, out Vector3 normal);
     }
 
@@ -86,7 +85,7 @@ namespace UnityEngine
         {
             Bounds b = bounds;
             normal = -ray.direction;
-            if (b.Contains(ray.origin)) return 0f;
+            if (b.Contains(ray.origin)) return -1;
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
             int axis = -1;
             for (int i = 0; i < 3; i++)
