@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (not Unity's code): Component, Behaviour, MonoBehaviour.
 using System;
 using System.Collections;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -46,16 +45,13 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => StartRoutine(routine, null);
         public Coroutine StartCoroutine(string methodName)
         {
-            var m = Engine.FindMethod(GetType(), methodName, -1);
+            var m = Engine.FindMethod(GetType(), methodName, 0);
             if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
             {
                 Debug.LogError($"Coroutine '{methodName}' couldn't be started!");
                 return null;
             }
-            if (!CanStart()) return null;
-            var args = m.GetParameters().Length == 1 ? new object[] { null } : null;
-            var routine = (IEnumerator)m.Invoke(this, BindingFlags.DoNotWrapExceptions, null, args, null);
-            return StartRoutine(routine, methodName);
+            return StartRoutine((IEnumerator)Engine.Call(this, m), methodName);
         }
         bool CanStart()
         {

@@ -165,37 +165,26 @@ namespace UnityEngine
             return l;
         }
 
-        // An instance method by name, private ones of base classes too. paramCount -1: 0 or 1 parameter.
+        // An instance method by name, private ones of base classes too.
         internal static MethodInfo FindMethod(Type t, string name, int paramCount)
         {
             const BindingFlags f = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            MethodInfo one = null;
             for (; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (var m in t.GetMethods(f))
-                {
-                    if (m.Name != name || m.IsGenericMethodDefinition) continue;
-                    int n = m.GetParameters().Length;
-                    if (n == paramCount || (paramCount == -1 && n == 0)) return m;
-                    if (paramCount == -1 && n == 1 && one == null) one = m;
-                }
-            return one;
+                    if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length == paramCount) return m;
+            return null;
         }
 
         internal static object Call(MonoBehaviour b, MethodInfo m, params object[] args) =>
             m.Invoke(b, BindingFlags.DoNotWrapExceptions, null, args.Length == 0 ? null : args, null);
 
-        // SendMessage: a method with no parameter, or with one that receives the value.
+        // SendMessage: a method with one parameter that receives the value, or with none when there is no value.
         internal static bool CallMessage(MonoBehaviour b, string name, object value)
         {
-            var m = FindMethod(b.GetType(), name, value != null ? 1 : -1) ?? FindMethod(b.GetType(), name, 0);
+            var m = FindMethod(b.GetType(), name, value != null ? 1 : 0);
             if (m == null) return false;
-            var ps = m.GetParameters();
-            if (ps.Length == 0) Call(b, m);
-            else
-            {
-                var pt = ps[0].ParameterType;
-                Call(b, m, value ?? (pt.IsValueType ? Activator.CreateInstance(pt) : null));
-            }
+            if (value != null) Call(b, m, value);
+            else Call(b, m);
             return true;
         }
 
