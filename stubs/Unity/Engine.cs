@@ -20,7 +20,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<MonoBehaviour> pendingStart = new List<MonoBehaviour>();
-        internal static readonly List<(Object obj, double at)> pendingDestroy = new List<(Object, double)>();
+        internal static readonly List<GameObject> pendingDestroy = new List<GameObject>();
         internal static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
 
         internal class InvokeEntry
@@ -137,10 +137,9 @@ namespace UnityEngine
 
         static void RunDestroys()
         {
-            var due = pendingDestroy.FindAll(p => p.at <= Time.timeAsDouble + 1e-9);
-            if (due.Count == 0) return;
-            pendingDestroy.RemoveAll(p => p.at <= Time.timeAsDouble + 1e-9);
-            foreach (var (obj, _) in due) DestroyNow(obj);
+            var due = pendingDestroy.ToArray();
+            pendingDestroy.Clear();
+            foreach (var g in due) DestroyNow(g);
         }
 
         // --- Lifecycle ---
@@ -241,49 +240,34 @@ namespace UnityEngine
         }
 
         // --- Destruction (now). Callbacks all run even if one throws; the first exception is rethrown. ---
-        internal static void DestroyNow(Object obj)
+        internal static void DestroyNow(GameObject go)
         {
-            if (obj is null || obj.destroyed) return;
+            if (go is null || go.destroyed) return;
             Exception first = null;
             void Safe(MonoBehaviour b, MethodInfo m)
             {
                 if (m == null) return;
                 try { Call(b, m); } catch (Exception e) { first ??= e; }
             }
-            if (obj is GameObject go)
+            var tree = Tree(go);
+            foreach (var g in tree)
+                foreach (var c in g.components.ToArray())
+                    if (c is MonoBehaviour b && b.onEnabled)
+                    {
+                        b.onEnabled = false;
+                        Coroutines.Stop(b, x => true);
+                        Safe(b, Life(b.GetType()).onDisable);
+                    }
+            foreach (var g in tree)
+                foreach (var c in g.components.ToArray())
+                    if (c is MonoBehaviour b && b.awoken && !b.destroyed) Safe(b, Life(b.GetType()).onDestroy);
+            foreach (var g in tree)
             {
-                var tree = Tree(go);
-                foreach (var g in tree)
-                    foreach (var c in g.components.ToArray())
-                        if (c is MonoBehaviour b && b.onEnabled)
-                        {
-                            b.onEnabled = false;
-                            Coroutines.Stop(b, x => true);
-                            Safe(b, Life(b.GetType()).onDisable);
-                        }
-                foreach (var g in tree)
-                    foreach (var c in g.components.ToArray())
-                        if (c is MonoBehaviour b && b.awoken && !b.destroyed) Safe(b, Life(b.GetType()).onDestroy);
-                foreach (var g in tree)
-                {
-                    foreach (var c in g.components) MarkDestroyed(c);
-                    g.destroyed = true;
-                }
-                go._transform._parent?._children.Remove(go._transform);
-                go._transform._parent = null;
+                foreach (var c in g.components) MarkDestroyed(c);
+                g.destroyed = true;
             }
-            else if (obj is Component comp)
-            {
-                if (comp is Transform) { Debug.LogError("Destroying the Transform component is not allowed; destroy the GameObject."); return; }
-                if (comp is MonoBehaviour b)
-                {
-                    if (b.onEnabled) { b.onEnabled = false; Safe(b, Life(b.GetType()).onDisable); }
-                    if (b.awoken) Safe(b, Life(b.GetType()).onDestroy);
-                }
-                MarkDestroyed(comp);
-                comp._go?.components.Remove(comp);
-            }
-            else obj.destroyed = true;
+            go._transform._parent?._children.Remove(go._transform);
+            go._transform._parent = null;
             if (first != null) ExceptionDispatchInfo.Capture(first).Throw();
         }
 

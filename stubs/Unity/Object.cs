@@ -42,12 +42,11 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
             (T)Instantiate((Object)original, position, rotation, parent);
 
-        // --- Destroy: deferred to the end of the frame (or t seconds of scaled time later) ---
-        public static void Destroy(Object obj) => Destroy(obj, 0f);
-        public static void Destroy(Object obj, float t)
+        // --- Destroy: GameObjects only (the game destroys no lone component), deferred to the end of the frame ---
+        public static void Destroy(GameObject obj)
         {
             if (obj is null || obj.destroyed) return;
-            Engine.pendingDestroy.Add((obj, Time.timeAsDouble + Math.Max(0f, t)));
+            Engine.pendingDestroy.Add(obj);
         }
         // Nothing to do: no scene is unloaded, and Engine.Reset destroys these objects too.
         public static void DontDestroyOnLoad(Object target) { }
