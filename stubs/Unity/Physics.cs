@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (not Unity's code): layers, rays, colliders, Physics.Raycast,
 // Rigidbody and Collision. Only ray casts against box colliders (axis-aligned boxes: rotation is
-// ignored) and rigidbody motion from velocity and forces exist. There is no gravity,
+// ignored) and rigidbody motion from velocity and forces (no rotation) exist. There is no gravity,
 // no collision simulation and no triggers: the host sends OnCollisionEnter itself through SendMessage.
 using System;
 using System.Collections.Generic;
@@ -141,29 +141,27 @@ namespace UnityEngine
         }
     }
 
-    public enum ForceMode { Force = 0, Acceleration = 5 }
+    public enum ForceMode { Acceleration = 5 }
 
     [Flags]
     public enum RigidbodyConstraints
     {
-        FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112
+        FreezePositionY = 4, FreezeRotation = 112
     }
 
-    // Each fixed step: forces, drag (v *= 1 / (1 + drag * dt)), constraints, then the
-    // transform moves by velocity * dt and turns by angularVelocity (rad/s) * dt. No gravity.
+    // Each fixed step: forces, drag (v *= 1 / (1 + drag * dt)), the FreezePositionY constraint, then
+    // the transform moves by velocity * dt. No gravity and no turning: angularVelocity is only stored
+    // (the game only ever sets it to zero), so FreezeRotation has nothing to stop.
     public class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
         public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
-        public float maxAngularVelocity { get; set; } = 7f;
         public RigidbodyConstraints constraints { get; set; }
         [NonSerialized] Vector3 dv;                      // pending velocity change
 
-        // Applied at the next fixed step. The mass is 1, so Force and Acceleration change the velocity alike.
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) => dv += force * Time.fixedDeltaTime;
+        // Applied at the next fixed step: Acceleration changes the velocity by force * fixedDeltaTime.
+        public void AddForce(Vector3 force, ForceMode mode) => dv += force * Time.fixedDeltaTime;
 
         internal static void StepAll(float dt)
         {
@@ -178,21 +176,10 @@ namespace UnityEngine
         void Step(float dt)
         {
             Vector3 v = (velocity + dv) * (1f / (1f + drag * dt));
-            Vector3 w = angularVelocity * (1f / (1f + angularDrag * dt));
             dv = Vector3.zero;
-            var k = constraints;
-            if ((k & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0;
-            if ((k & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
-            if ((k & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0;
-            if ((k & RigidbodyConstraints.FreezeRotationX) != 0) w.x = 0;
-            if ((k & RigidbodyConstraints.FreezeRotationY) != 0) w.y = 0;
-            if ((k & RigidbodyConstraints.FreezeRotationZ) != 0) w.z = 0;
-            if (w.magnitude > maxAngularVelocity) w = w.normalized * maxAngularVelocity;
+            if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
             velocity = v;
-            angularVelocity = w;
             transform.position += v * dt;
-            float angle = w.magnitude * dt * Mathf.Rad2Deg;
-            if (angle > 0) transform.rotation = Quaternion.AngleAxis(angle, w) * transform.rotation;
         }
     }
 
