@@ -16,34 +16,28 @@ namespace DG.Tweening
     {
         Unset, OutCirc
     }
-    public enum RotateMode { Fast, FastBeyond360 }
+    public enum RotateMode { FastBeyond360 }
 
-    public abstract class Tween
+    public class Tweener
     {
-        internal object target;
+        internal readonly object target;
         internal float duration, delay, elapsed;
         internal Ease ease = Ease.Unset;
         internal bool independent, killed, started;
         internal TweenCallback onComplete;
-        internal abstract void Begin();
-        internal abstract void Apply(float t);
-    }
-
-    public class Tweener : Tween
-    {
         readonly Func<Action<float>> begin; // reads the start value, returns the setter for eased time
         Action<float> apply;
         internal Tweener(object target, float duration, Func<Action<float>> begin)
         {
             this.target = target; this.duration = duration; this.begin = begin;
         }
-        internal override void Begin() => apply = begin();
-        internal override void Apply(float t) => apply?.Invoke(t);
+        internal void Begin() => apply = begin();
+        internal void Apply(float t) => apply?.Invoke(t);
     }
 
     public static class DOTween
     {
-        static readonly List<Tween> tweens = new List<Tween>();
+        static readonly List<Tweener> tweens = new List<Tweener>();
 
         internal static Tweener Add(object target, float duration, Func<Action<float>> begin)
         {
@@ -88,10 +82,10 @@ namespace DG.Tweening
 
     public static class TweenSettingsExtensions
     {
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.independent = isIndependentUpdate; return t; }
-        public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = Math.Max(0f, delay); return t; }
-        public static T SetEase<T>(this T t, Ease ease) where T : Tween { t.ease = ease; return t; }
-        public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
+        public static Tweener SetUpdate(this Tweener t, bool isIndependentUpdate) { t.independent = isIndependentUpdate; return t; }
+        public static Tweener SetDelay(this Tweener t, float delay) { t.delay = Math.Max(0f, delay); return t; }
+        public static Tweener SetEase(this Tweener t, Ease ease) { t.ease = ease; return t; }
+        public static Tweener OnComplete(this Tweener t, TweenCallback action) { t.onComplete = action; return t; }
     }
 
     public static class ShortcutExtensions
@@ -107,35 +101,17 @@ namespace DG.Tweening
         public static Tweener DOFade(this Graphic target, float endValue, float duration) =>
             Float(target, () => target.color.a, v => target.color = WithAlpha(target.color, v), endValue, duration);
 
-        public static Tweener DOScale(this Transform target, float endValue, float duration) => target.DOScale(Vector3.one * endValue, duration);
-        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration) =>
-            Vec3(target, () => target.localScale, v => target.localScale = v, endValue, duration);
+        public static Tweener DOScale(this Transform target, float endValue, float duration) =>
+            Vec3(target, () => target.localScale, v => target.localScale = v, Vector3.one * endValue, duration);
 
-        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast) =>
-            Rotate(target, endValue, duration, mode);
-        // Fast: shortest path. FastBeyond360: the Euler angles are interpolated as numbers, so
-        // 5 * 360 + 60 makes five full turns.
-        static Tweener Rotate(Transform tr, Vector3 end, float duration, RotateMode mode)
-        {
-            Action<Quaternion> set = q => tr.rotation = q;
-            return DOTween.Add(tr, duration, () =>
-            {
-                Quaternion a = tr.rotation;
-                switch (mode)
-                {
-                    case RotateMode.FastBeyond360:
-                        Vector3 ea = a.eulerAngles;
-                        return e => set(Quaternion.Euler(Vector3.LerpUnclamped(ea, end, e)));
-                    default:
-                        Quaternion b = Quaternion.Euler(end);
-                        return e => set(e == 1f ? b : Quaternion.SlerpUnclamped(a, b, e));
-                }
-            });
-        }
+        // Only FastBeyond360: the Euler angles are interpolated as numbers, so 5 * 360 + 60 makes
+        // five full turns.
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode) =>
+            Vec3(target, () => target.rotation.eulerAngles, v => target.rotation = Quaternion.Euler(v), endValue, duration);
 
-        public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration, bool snapping = false) =>
+        public static Tweener DOAnchorPosX(this RectTransform target, float endValue, float duration) =>
             Float(target, () => target.anchoredPosition.x, v => { var p = target.anchoredPosition; p.x = v; target.anchoredPosition = p; }, endValue, duration);
-        public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration, bool snapping = false) =>
+        public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration) =>
             Float(target, () => target.anchoredPosition.y, v => { var p = target.anchoredPosition; p.y = v; target.anchoredPosition = p; }, endValue, duration);
 
         // Kills every tween of this target; no OnComplete runs.
