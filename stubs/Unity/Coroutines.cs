@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (not Unity's code): coroutines and yield instructions.
 // A coroutine runs at once up to its first yield; after that it is resumed by Engine.Step:
-// null / WaitForSeconds / custom instructions after Update (from the next frame on),
+// null / WaitForSeconds / WaitForSecondsRealtime / WaitUntil after Update (from the next frame on),
 // WaitForFixedUpdate after the next fixed step, WaitForEndOfFrame at the end of the frame.
 using System;
 using System.Collections;
@@ -23,7 +23,7 @@ namespace UnityEngine
         internal Coroutine() { }
     }
 
-    internal enum Wait { Frame, Seconds, Custom, Fixed, EndOfFrame }
+    internal enum Wait { Frame, Seconds, Realtime, Custom, Fixed, EndOfFrame }
 
     public sealed class WaitForSeconds : YieldInstruction
     {
@@ -33,12 +33,9 @@ namespace UnityEngine
     public sealed class WaitForFixedUpdate : YieldInstruction { }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
 
-    public abstract class CustomYieldInstruction : IEnumerator
+    public abstract class CustomYieldInstruction
     {
         public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public virtual void Reset() { }
     }
 
     public sealed class WaitUntil : CustomYieldInstruction
@@ -47,23 +44,11 @@ namespace UnityEngine
         public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting => !predicate();
     }
-    public class WaitForSecondsRealtime : CustomYieldInstruction
+    // Counts on the unscaled clock from the yield.
+    public sealed class WaitForSecondsRealtime
     {
-        double end = -1;
-        public float waitTime { get; set; }
-        public WaitForSecondsRealtime(float time) { waitTime = time; }
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (end < 0) end = Time.realtimeSinceStartupAsDouble + waitTime;
-                if (Time.realtimeSinceStartupAsDouble < end - 1e-9) return true;
-                end = -1; // ready to be yielded again
-                return false;
-            }
-        }
-        public override void Reset() => end = -1;
-        internal void Prime() => end = Time.realtimeSinceStartupAsDouble + waitTime;
+        internal readonly float seconds;
+        public WaitForSecondsRealtime(float time) { seconds = time; }
     }
 
     internal static class Coroutines
@@ -107,17 +92,15 @@ namespace UnityEngine
             switch (y)
             {
                 case WaitForSeconds w: c.wait = Wait.Seconds; c.until = Time.timeAsDouble + w.seconds; break;
+                case WaitForSecondsRealtime r: c.wait = Wait.Realtime; c.until = Time.realtimeSinceStartupAsDouble + r.seconds; break;
                 case WaitForFixedUpdate _: c.wait = Wait.Fixed; break;
                 case WaitForEndOfFrame _: c.wait = Wait.EndOfFrame; break;
-                case CustomYieldInstruction cy:
-                    c.wait = Wait.Custom; c.custom = cy;
-                    if (cy is WaitForSecondsRealtime r) r.Prime(); // counts from the yield
-                    break;
+                case CustomYieldInstruction cy: c.wait = Wait.Custom; c.custom = cy; break;
                 default: c.wait = Wait.Frame; break;
             }
         }
 
-        // After Update: null, WaitForSeconds and custom instructions.
+        // After Update: null, WaitForSeconds, WaitForSecondsRealtime and custom instructions.
         internal static void RunFrame()
         {
             foreach (var c in all.ToArray())
@@ -127,6 +110,7 @@ namespace UnityEngine
                 {
                     Wait.Frame => true,
                     Wait.Seconds => Time.timeAsDouble >= c.until - 1e-9,
+                    Wait.Realtime => Time.realtimeSinceStartupAsDouble >= c.until - 1e-9,
                     Wait.Custom => !c.custom.keepWaiting,
                     _ => false
                 };
