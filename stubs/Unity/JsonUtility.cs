@@ -104,19 +104,5 @@ namespace UnityEngine
             if (string.IsNullOrEmpty(json)) return null;
             return JsonSerializer.Deserialize(json, type, compact);
         }
-
-        // Sets the fields named in the JSON on an existing object; the others keep their values.
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json) || objectToOverwrite == null) return;
-            var fields = new Dictionary<string, FieldInfo>();
-            foreach (var f in SerializedFields(objectToOverwrite.GetType())) fields[f.Name] = f;
-            using var doc = JsonDocument.Parse(json);
-            foreach (var member in doc.RootElement.EnumerateObject())
-            {
-                if (!fields.TryGetValue(member.Name, out var f) || typeof(Object).IsAssignableFrom(ElementType(f.FieldType))) continue;
-                f.SetValue(objectToOverwrite, member.Value.Deserialize(f.FieldType, compact));
-            }
-        }
     }
 }

@@ -13,35 +13,19 @@ namespace UnityEngine
 
         internal static void Clear() { registered.Clear(); loaded.Clear(); }
 
-        // Stand-in's own API for the host: makes an asset loadable under a path. A GameObject
-        // becomes a prefab asset (its components stop getting lifecycle calls).
-        public static void Register(string path, Object asset)
-        {
-            if (asset is GameObject go && go.IsInScene)
-            {
-                if (go.transform.parent != null) go.transform.SetParent(null, true);
-                go.isPrefabRoot = true;
-                Engine.RefreshTree(go);
-            }
-            registered[path] = asset;
-        }
+        // Stand-in's own API for the host: makes an asset (a GameObject.CreatePrefab root) loadable under a path.
+        public static void Register(string path, Object asset) => registered[path] = asset;
 
         public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
         // A registered asset; else a ScriptableObject read from <app dir>/Resources/<path>.json; else null.
         public static Object Load(string path, Type type)
         {
-            if (registered.TryGetValue(path, out var a))
-            {
-                if (type.IsInstanceOfType(a)) return a;
-                if (a is GameObject g && typeof(Component).IsAssignableFrom(type)) return g.GetComponent(type);
-                return null;
-            }
+            if (registered.TryGetValue(path, out var a)) return type.IsInstanceOfType(a) ? a : null;
             if (!typeof(ScriptableObject).IsAssignableFrom(type) || type.IsAbstract) return null;
             if (loaded.TryGetValue(path, out var cached)) return type.IsInstanceOfType(cached) ? cached : null;
             string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json");
             if (!File.Exists(file)) return null;
-            var so = ScriptableObject.CreateInstance(type);
-            JsonUtility.FromJsonOverwrite(File.ReadAllText(file), so);
+            var so = (Object)JsonUtility.FromJson(File.ReadAllText(file), type);
             so.name = Path.GetFileName(path);
             loaded[path] = so;
             return so;
