@@ -50,36 +50,24 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public float length { get; }
-        public AudioClip(string name = "", float length = 0f) { this.name = name; this.length = length; }
     }
 
-    // isPlaying: true after Play until Stop or until the clip's length of scaled time has
-    // passed (a clip of length 0 plays for the frame of Play); a looping source plays until stopped.
+    // isPlaying: from Play until Stop. The clips hold no sound (length 0), so a source that does not
+    // loop plays only for the frame of Play.
     public class AudioSource : Behaviour
     {
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public bool mute { get; set; }
         [NonSerialized] bool playing;
-        [NonSerialized] double startTime;
         [NonSerialized] int startFrame;
 
-        static double Now => Time.timeAsDouble;
-        double Length => clip == null ? 0 : clip.length;
-
-        public bool isPlaying
-        {
-            get
-            {
-                return playing && clip != null && (loop || Time.frameCount == startFrame || Now - startTime < Length);
-            }
-        }
+        public bool isPlaying => playing && clip != null && (loop || Time.frameCount == startFrame);
 
         public void Play()
         {
             if (!isActiveAndEnabled) return;
-            playing = true; startTime = Now; startFrame = Time.frameCount;
+            playing = true; startFrame = Time.frameCount;
         }
         public void Stop() { playing = false; }
     }
