@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (not Unity's code): Object.Instantiate.
+// Stand-in for the Unity engine (not Unity's code): Object.Instantiate of a GameObject.
 // The whole tree is copied: names (root + "(Clone)"), tag, layer, active flags, local transforms and
 // every component. Script components get their serialized fields copied (Unity's rules, as in
 // JsonUtility, plus UnityEngine.Object references); engine components get all their state.
@@ -15,10 +15,9 @@ namespace UnityEngine
     {
         static readonly Assembly engine = typeof(Object).Assembly;
 
-        internal static Object Instantiate(Object original, Transform parent, Vector3? pos, Quaternion? rot)
+        internal static GameObject Instantiate(GameObject srcRoot, Transform parent, Vector3? pos, Quaternion? rot)
         {
-            if (original is null || original.destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
-            GameObject srcRoot = original as GameObject ?? (original as Component)?._go;
+            if (srcRoot is null || srcRoot.destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
             var map = new Dictionary<Object, Object>();
             var copyRoot = CopyTree(srcRoot._transform, null, map);
             copyRoot.name = srcRoot.name + "(Clone)";
@@ -29,11 +28,11 @@ namespace UnityEngine
             else if (parent == null) { t.position = srcPos; t.rotation = srcRot; }
 
             foreach (var kv in map)
-                if (kv.Key is Component sc && !(sc is Transform)) CopyFields(sc, kv.Value, typeof(Component), map);
+                if (kv.Key is Component sc && !(sc is Transform)) CopyFields(sc, kv.Value, map);
 
             copyRoot.suspended = false;
             Engine.RefreshTree(copyRoot);
-            return map[original];
+            return copyRoot;
         }
 
         static GameObject CopyTree(Transform src, Transform parent, Dictionary<Object, Object> map)
@@ -54,10 +53,10 @@ namespace UnityEngine
 
         // Engine state: every field not marked [NonSerialized], declared below Component.
         // Script state: Unity's serialized fields.
-        static void CopyFields(Object src, Object dst, Type stopAt, Dictionary<Object, Object> map)
+        static void CopyFields(Component src, Object dst, Dictionary<Object, Object> map)
         {
             const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            for (var t = src.GetType(); t != stopAt; t = t.BaseType)
+            for (var t = src.GetType(); t != typeof(Component); t = t.BaseType)
             {
                 bool own = t.Assembly == engine;
                 foreach (var f in t.GetFields(all))

@@ -30,17 +30,14 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object o) => !(o is null) && !o.destroyed;
 
-        // --- Instantiate ---
-        public static Object Instantiate(Object original, Transform parent) => Cloner.Instantiate(original, parent, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-            Cloner.Instantiate(original, null, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) =>
-            Cloner.Instantiate(original, parent, position, rotation);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
+        // --- Instantiate: GameObjects only (the game copies no lone component) ---
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
-            (T)Instantiate((Object)original, position, rotation);
+            Clone(original, null, position, rotation);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)Instantiate((Object)original, position, rotation, parent);
+            Clone(original, parent, position, rotation);
+        static T Clone<T>(T original, Transform parent, Vector3? position, Quaternion? rotation) where T : Object =>
+            (T)(Object)Cloner.Instantiate((GameObject)(Object)original, parent, position, rotation);
 
         // --- Destroy: GameObjects only (the game destroys no lone component), deferred to the end of the frame ---
         public static void Destroy(GameObject obj)
