@@ -60,11 +60,8 @@ namespace UnityEngine
             {
                 bool own = t.Assembly == engine;
                 foreach (var f in t.GetFields(all))
-                {
-                    if (f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsLiteral) continue;
-                    if (!own && (f.IsInitOnly || (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) || !JsonUtility.IsSerializableType(f.FieldType))) continue;
-                    f.SetValue(dst, Copy(f.GetValue(src), map, 0));
-                }
+                    if (own ? !f.IsDefined(typeof(NonSerializedAttribute), false) : JsonUtility.IsSerialized(f))
+                        f.SetValue(dst, Copy(f.GetValue(src), map, 0));
             }
         }
 
@@ -103,18 +100,12 @@ namespace UnityEngine
             if (!own && !t.IsDefined(typeof(SerializableAttribute), false)) return v;
             if (t.Assembly == typeof(object).Assembly) return v;
             // Structs start as a full copy; classes from their parameterless constructor.
-            object n = t.IsValueType ? v : CreateInstance(t);
+            object n = t.IsValueType ? v : JsonUtility.New(t);
             const BindingFlags all = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
             var fields = own ? new List<FieldInfo>(t.GetFields(all)) : JsonUtility.SerializedFields(t);
             if (own) fields.RemoveAll(f => f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsLiteral);
             foreach (var f in fields) f.SetValue(n, Copy(f.GetValue(v), map, depth + 1));
             return n;
-        }
-
-        static object CreateInstance(Type t)
-        {
-            var ctor = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-            return ctor != null ? ctor.Invoke(null) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
         }
 
         // A listener bound to an object of the copied tree is bound to its copy.

@@ -43,13 +43,14 @@ namespace UnityEngine
                 p.Set = (o, v) => field.SetValue(o, v);
                 info.Properties.Add(p);
             }
-            if (!t.IsValueType && !t.IsAbstract)
-            {
-                var ctor = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-                info.CreateObject = ctor != null
-                    ? () => ctor.Invoke(null)
-                    : () => System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
-            }
+            if (!t.IsValueType && !t.IsAbstract) info.CreateObject = () => New(t);
+        }
+
+        // A class instance from its parameterless constructor (private ones too), else without one.
+        internal static object New(Type t)
+        {
+            var ctor = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+            return ctor != null ? ctor.Invoke(null) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
         }
 
         static Type ElementType(Type t)
@@ -69,14 +70,15 @@ namespace UnityEngine
             foreach (var b in chain)
                 foreach (var f in b.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
-                    if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), false)) continue;
-                    if (!IsSerializableType(f.FieldType)) continue;
+                    if (!IsSerialized(f)) continue;
                     if (byName.TryGetValue(f.Name, out int i)) list[i] = f;
                     else { byName[f.Name] = list.Count; list.Add(f); }
                 }
             return list;
         }
+        internal static bool IsSerialized(FieldInfo f) =>
+            !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false)
+            && (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && IsSerializableType(f.FieldType);
 
         // The types Unity serializes in a field.
         internal static bool IsSerializableType(Type t)
