@@ -68,7 +68,7 @@ namespace UnityEngine
             Time.BeginFrame(dt);
             RunStarts();
             Time.fixedAccumulator += Time.deltaTime;
-            while (Time.fixedAccumulator >= Time.fixedDeltaTime - 1e-6 && Time.fixedDeltaTime > 0)
+            while (Time.fixedAccumulator >= Time.fixedDeltaTime - 1e-6)
             {
                 Time.fixedAccumulator -= Time.fixedDeltaTime;
                 Time.inFixedStep = true;

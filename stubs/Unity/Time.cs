@@ -8,14 +8,15 @@ namespace UnityEngine
     public static class Time
     {
         static double now, unscaledNow;
-        static float dt, scale = 1f, fixedDt = 0.02f;
+        const float fixedDt = 0.02f;
+        static float dt, scale = 1f;
         internal static double fixedAccumulator;
         internal static bool inFixedStep;
 
         internal static void Reset()
         {
             now = unscaledNow = fixedAccumulator = 0;
-            dt = 0; scale = 1f; fixedDt = 0.02f; frameCount = 0; inFixedStep = false;
+            dt = 0; scale = 1f; frameCount = 0; inFixedStep = false;
         }
         internal static void BeginFrame(float unscaled)
         {
@@ -25,11 +26,11 @@ namespace UnityEngine
             now += (double)unscaled * scale;
         }
 
-        // Inside a fixed step (FixedUpdate, WaitForFixedUpdate) deltaTime is fixedDeltaTime.
+        // Inside a fixed step (FixedUpdate, WaitForFixedUpdate) deltaTime is fixedDeltaTime; the game
+        // reads unscaledDeltaTime only in frame steps.
         public static float deltaTime => inFixedStep ? fixedDt : dt * scale;
-        public static float unscaledDeltaTime => inFixedStep ? fixedUnscaledDeltaTime : dt;
-        public static float fixedDeltaTime { get => fixedDt; set => fixedDt = Math.Max(0.0001f, value); }
-        public static float fixedUnscaledDeltaTime => scale > 0 ? fixedDt / scale : fixedDt;
+        public static float unscaledDeltaTime => dt;
+        public static float fixedDeltaTime => fixedDt;
         public static float timeScale { get => scale; set => scale = Math.Max(0f, value); }
         public static double timeAsDouble => now;
         public static float unscaledTime => (float)unscaledNow;
@@ -48,11 +49,10 @@ namespace UnityEngine
         public const int SystemSetting = -2;
     }
 
-    // Width and height have public setters for the host (Unity's are read-only).
     public static class Screen
     {
-        public static int width { get; set; }
-        public static int height { get; set; }
+        public static int width { get; private set; }
+        public static int height { get; private set; }
         public static ScreenOrientation orientation { get; set; }
         public static int sleepTimeout { get; set; }
         internal static void Reset()
