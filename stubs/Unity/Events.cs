@@ -8,18 +8,11 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
 
     [Serializable]
-    public abstract class UnityEventBase
+    public class UnityEvent
     {
-        [SerializeField] internal List<Delegate> calls = new List<Delegate>();
-        protected void Add(Delegate d) { if (d != null) calls.Add(d); }
+        List<UnityAction> calls = new List<UnityAction>();
+        public void AddListener(UnityAction call) { if (call != null) calls.Add(call); }
         public void RemoveAllListeners() => calls.Clear();
-        protected Delegate[] Snapshot() => calls.ToArray();
-    }
-
-    [Serializable]
-    public class UnityEvent : UnityEventBase
-    {
-        public void AddListener(UnityAction call) => Add(call);
-        public void Invoke() { foreach (UnityAction a in Snapshot()) a(); }
+        public void Invoke() { foreach (var a in calls.ToArray()) a(); }
     }
 }

@@ -49,42 +49,34 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : UIBehaviour
     {
-        public virtual Color color { get => _color; set => _color = value; }
+        public Color color { get => _color; set => _color = value; }
         Color _color = Color.white;
         public RectTransform rectTransform => transform as RectTransform;
         // The placeholder sprites have no pixel size, so there is nothing to size from.
-        public virtual void SetNativeSize() { }
+        public void SetNativeSize() { }
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-    }
-
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite { get; set; }
         float _fill = 1f;
         public float fillAmount { get => _fill; set => _fill = Mathf.Clamp01(value); }
     }
 
-    public class RawImage : MaskableGraphic
+    public class RawImage : Graphic
     {
         public Texture texture { get; set; }
     }
 
-    public class Text : MaskableGraphic
+    public class Text : Graphic
     {
         string _text = "";
-        public virtual string text { get => _text; set => _text = value ?? ""; }
+        public string text { get => _text; set => _text = value ?? ""; }
         public Font font { get; set; }
     }
 
-    public class Selectable : UIBehaviour
-    {
-    }
-
     [RequireComponent(typeof(RectTransform))]
-    public class Button : Selectable
+    public class Button : UIBehaviour
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
 
@@ -93,11 +85,7 @@ namespace UnityEngine.UI
     }
 
     [RequireComponent(typeof(RectTransform))]
-    public abstract class LayoutGroup : UIBehaviour
-    {
-    }
-
-    public class GridLayoutGroup : LayoutGroup
+    public class GridLayoutGroup : UIBehaviour
     {
         public Vector2 spacing { get; set; }
     }
