@@ -29,7 +29,7 @@ namespace SA.iOS.Foundation
             => new ISN_NSKeyValueObject(Values.TryGetValue(key, out string text) ? text : "");
 
         /// <summary>Writes the store to its file.</summary>
-        public static void Synchronize() { table.Write(); }
+        private static void Synchronize() { table.Write(); }
     }
 
     /// <summary>One value of the store, read as the kind the caller asks for.</summary>
@@ -43,7 +43,7 @@ namespace SA.iOS.Foundation
         }
 
         public string StringValue { get; }
-        public bool BoolValue => StringValue == "true" || StringValue == "1";
+        public bool BoolValue => StringValue == "true";
         public int IntValue => int.TryParse(StringValue, NumberStyles.Integer, Inv, out int v) ? v : 0;
     }
 }
