@@ -15,8 +15,8 @@ namespace UnityEngine
 
         public T GetComponent<T>() => _go.GetComponent<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => _go.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _go.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>(bool includeInactive = false) => _go.GetComponentInParent<T>(includeInactive);
+        public T[] GetComponentsInChildren<T>() => _go.GetComponentsInChildren<T>();
+        public T GetComponentInParent<T>() => _go.GetComponentInParent<T>();
     }
 
     public class Behaviour : Component

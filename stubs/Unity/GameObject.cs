@@ -135,12 +135,12 @@ namespace UnityEngine
             var l = Collect<T>(includeInactive, true);
             return l.Count > 0 ? l[0] : default;
         }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Collect<T>(includeInactive, false).ToArray();
-        public T GetComponentInParent<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>() => Collect<T>(false, false).ToArray();
+        public T GetComponentInParent<T>()
         {
             for (var t = _transform; t != null; t = t._parent)
             {
-                if (!includeInactive && !t._go.activeInHierarchy) continue;
+                if (!t._go.activeInHierarchy) continue;
                 var c = t._go.GetComponent<T>();
                 if (c != null) return c;
             }
