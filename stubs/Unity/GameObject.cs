@@ -17,11 +17,8 @@ namespace UnityEngine
 
         public GameObject(string name) : this(name, Type.EmptyTypes) { }
         public GameObject(string name, params Type[] components)
+            : this(name, Array.Exists(components, t => t == typeof(RectTransform)), false)
         {
-            this.name = name;
-            bool rect = Array.Exists(components, t => t == typeof(RectTransform));
-            AttachTransform(rect ? new RectTransform() : new Transform());
-            Engine.objects.Add(this);
             foreach (var t in components)
                 if (t != typeof(Transform) && t != typeof(RectTransform)) AddComponent(t);
         }
