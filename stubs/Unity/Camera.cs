@@ -21,12 +21,8 @@ namespace UnityEngine
         {
             get
             {
-                foreach (var go in Engine.objects.ToArray())
-                {
-                    if (go.destroyed || !go.CompareTag("MainCamera") || !go.IsInScene || !go.activeInHierarchy) continue;
-                    foreach (var c in go.components)
-                        if (c is Camera cam && !cam.destroyed && cam.enabled) return cam;
-                }
+                foreach (var cam in FindObjectsOfType<Camera>())
+                    if (cam.enabled && cam.gameObject.CompareTag("MainCamera")) return cam;
                 return null;
             }
         }

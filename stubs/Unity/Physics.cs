@@ -125,16 +125,12 @@ namespace UnityEngine
         {
             var hits = new List<RaycastHit>();
             if (ray.direction.sqrMagnitude < 1e-12f) return hits;
-            foreach (var go in Engine.objects.ToArray())
+            foreach (var col in Object.FindObjectsOfType<Collider>())
             {
-                if (go.destroyed || (layerMask & (1 << go.layer)) == 0 || !go.activeInHierarchy || !go.IsInScene) continue;
-                foreach (var c in go.components)
-                {
-                    if (!(c is Collider col) || col.destroyed) continue;
-                    float d = col.Cast(ray, out var n);
-                    if (d < 0 || d > maxDistance) continue;
-                    hits.Add(new RaycastHit { point = ray.GetPoint(d), normal = n, distance = d });
-                }
+                if ((layerMask & (1 << col.gameObject.layer)) == 0) continue;
+                float d = col.Cast(ray, out var n);
+                if (d < 0 || d > maxDistance) continue;
+                hits.Add(new RaycastHit { point = ray.GetPoint(d), normal = n, distance = d });
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits;
@@ -165,12 +161,7 @@ namespace UnityEngine
 
         internal static void StepAll(float dt)
         {
-            foreach (var go in Engine.objects.ToArray())
-            {
-                if (go.destroyed || !go.activeInHierarchy || !go.IsInScene) continue;
-                foreach (var c in go.components.ToArray())
-                    if (c is Rigidbody rb && !rb.destroyed) rb.Step(dt);
-            }
+            foreach (var rb in FindObjectsOfType<Rigidbody>()) rb.Step(dt);
         }
 
         void Step(float dt)
