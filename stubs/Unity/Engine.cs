@@ -20,7 +20,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<MonoBehaviour> pendingStart = new List<MonoBehaviour>();
-        internal static readonly List<(Object obj, double at)> pendingDestroy = new List<(Object, double)>();
+        internal static readonly List<GameObject> pendingDestroy = new List<GameObject>();
         internal static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
 
         internal class InvokeEntry
@@ -68,7 +68,7 @@ namespace UnityEngine
             Time.BeginFrame(dt);
             RunStarts();
             Time.fixedAccumulator += Time.deltaTime;
-            while (Time.fixedAccumulator >= Time.fixedDeltaTime - 1e-6 && Time.fixedDeltaTime > 0)
+            while (Time.fixedAccumulator >= Time.fixedDeltaTime - 1e-6)
             {
                 Time.fixedAccumulator -= Time.fixedDeltaTime;
                 Time.inFixedStep = true;
@@ -137,10 +137,9 @@ namespace UnityEngine
 
         static void RunDestroys()
         {
-            var due = pendingDestroy.FindAll(p => p.at <= Time.timeAsDouble + 1e-9);
-            if (due.Count == 0) return;
-            pendingDestroy.RemoveAll(p => p.at <= Time.timeAsDouble + 1e-9);
-            foreach (var (obj, _) in due) DestroyNow(obj);
+            var due = pendingDestroy.ToArray();
+            pendingDestroy.Clear();
+            foreach (var g in due) DestroyNow(g);
         }
 
         // --- Lifecycle ---
@@ -165,37 +164,26 @@ namespace UnityEngine
             return l;
         }
 
-        // An instance method by name, private ones of base classes too. paramCount -1: 0 or 1 parameter.
+        // An instance method by name, private ones of base classes too.
         internal static MethodInfo FindMethod(Type t, string name, int paramCount)
         {
             const BindingFlags f = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-            MethodInfo one = null;
             for (; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 foreach (var m in t.GetMethods(f))
-                {
-                    if (m.Name != name || m.IsGenericMethodDefinition) continue;
-                    int n = m.GetParameters().Length;
-                    if (n == paramCount || (paramCount == -1 && n == 0)) return m;
-                    if (paramCount == -1 && n == 1 && one == null) one = m;
-                }
-            return one;
+                    if (m.Name == name && !m.IsGenericMethodDefinition && m.GetParameters().Length == paramCount) return m;
+            return null;
         }
 
         internal static object Call(MonoBehaviour b, MethodInfo m, params object[] args) =>
             m.Invoke(b, BindingFlags.DoNotWrapExceptions, null, args.Length == 0 ? null : args, null);
 
-        // SendMessage: a method with no parameter, or with one that receives the value.
+        // SendMessage: a method with one parameter that receives the value, or with none when there is no value.
         internal static bool CallMessage(MonoBehaviour b, string name, object value)
         {
-            var m = FindMethod(b.GetType(), name, value != null ? 1 : -1) ?? FindMethod(b.GetType(), name, 0);
+            var m = FindMethod(b.GetType(), name, value != null ? 1 : 0);
             if (m == null) return false;
-            var ps = m.GetParameters();
-            if (ps.Length == 0) Call(b, m);
-            else
-            {
-                var pt = ps[0].ParameterType;
-                Call(b, m, value ?? (pt.IsValueType ? Activator.CreateInstance(pt) : null));
-            }
+            if (value != null) Call(b, m, value);
+            else Call(b, m);
             return true;
         }
 
@@ -252,49 +240,34 @@ namespace UnityEngine
         }
 
         // --- Destruction (now). Callbacks all run even if one throws; the first exception is rethrown. ---
-        internal static void DestroyNow(Object obj)
+        internal static void DestroyNow(GameObject go)
         {
-            if (obj is null || obj.destroyed) return;
+            if (go is null || go.destroyed) return;
             Exception first = null;
             void Safe(MonoBehaviour b, MethodInfo m)
             {
                 if (m == null) return;
                 try { Call(b, m); } catch (Exception e) { first ??= e; }
             }
-            if (obj is GameObject go)
+            var tree = Tree(go);
+            foreach (var g in tree)
+                foreach (var c in g.components.ToArray())
+                    if (c is MonoBehaviour b && b.onEnabled)
+                    {
+                        b.onEnabled = false;
+                        Coroutines.Stop(b, x => true);
+                        Safe(b, Life(b.GetType()).onDisable);
+                    }
+            foreach (var g in tree)
+                foreach (var c in g.components.ToArray())
+                    if (c is MonoBehaviour b && b.awoken && !b.destroyed) Safe(b, Life(b.GetType()).onDestroy);
+            foreach (var g in tree)
             {
-                var tree = Tree(go);
-                foreach (var g in tree)
-                    foreach (var c in g.components.ToArray())
-                        if (c is MonoBehaviour b && b.onEnabled)
-                        {
-                            b.onEnabled = false;
-                            Coroutines.Stop(b, x => true);
-                            Safe(b, Life(b.GetType()).onDisable);
-                        }
-                foreach (var g in tree)
-                    foreach (var c in g.components.ToArray())
-                        if (c is MonoBehaviour b && b.awoken && !b.destroyed) Safe(b, Life(b.GetType()).onDestroy);
-                foreach (var g in tree)
-                {
-                    foreach (var c in g.components) MarkDestroyed(c);
-                    g.destroyed = true;
-                }
-                go._transform._parent?._children.Remove(go._transform);
-                go._transform._parent = null;
+                foreach (var c in g.components) MarkDestroyed(c);
+                g.destroyed = true;
             }
-            else if (obj is Component comp)
-            {
-                if (comp is Transform) { Debug.LogError("Destroying the Transform component is not allowed; destroy the GameObject."); return; }
-                if (comp is MonoBehaviour b)
-                {
-                    if (b.onEnabled) { b.onEnabled = false; Safe(b, Life(b.GetType()).onDisable); }
-                    if (b.awoken) Safe(b, Life(b.GetType()).onDestroy);
-                }
-                MarkDestroyed(comp);
-                comp._go?.components.Remove(comp);
-            }
-            else obj.destroyed = true;
+            go._transform._parent?._children.Remove(go._transform);
+            go._transform._parent = null;
             if (first != null) ExceptionDispatchInfo.Capture(first).Throw();
         }
 

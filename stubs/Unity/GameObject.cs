@@ -17,11 +17,8 @@ namespace UnityEngine
 
         public GameObject(string name) : this(name, Type.EmptyTypes) { }
         public GameObject(string name, params Type[] components)
+            : this(name, Array.Exists(components, t => t == typeof(RectTransform)), false)
         {
-            this.name = name;
-            bool rect = Array.Exists(components, t => t == typeof(RectTransform));
-            AttachTransform(rect ? new RectTransform() : new Transform());
-            Engine.objects.Add(this);
             foreach (var t in components)
                 if (t != typeof(Transform) && t != typeof(RectTransform)) AddComponent(t);
         }
@@ -135,12 +132,12 @@ namespace UnityEngine
             var l = Collect<T>(includeInactive, true);
             return l.Count > 0 ? l[0] : default;
         }
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Collect<T>(includeInactive, false).ToArray();
-        public T GetComponentInParent<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>() => Collect<T>(false, false).ToArray();
+        public T GetComponentInParent<T>()
         {
             for (var t = _transform; t != null; t = t._parent)
             {
-                if (!includeInactive && !t._go.activeInHierarchy) continue;
+                if (!t._go.activeInHierarchy) continue;
                 var c = t._go.GetComponent<T>();
                 if (c != null) return c;
             }

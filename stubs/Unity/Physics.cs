@@ -1,8 +1,7 @@
 // Stand-in for the Unity engine (not Unity's code): layers, rays, colliders, Physics.Raycast,
 // Rigidbody and Collision. Only ray casts against box colliders (axis-aligned boxes: rotation is
-// ignored) and rigidbody motion from velocity and forces exist. There is no gravity,
-// no collision simulation and no triggers: the host sends OnCollisionEnter / OnTriggerEnter itself
-// through SendMessage.
+// ignored) and rigidbody motion from velocity and forces (no rotation) exist. There is no gravity,
+// no collision simulation and no triggers: the host sends OnCollisionEnter itself through SendMessage.
 using System;
 using System.Collections.Generic;
 
@@ -66,7 +65,7 @@ namespace UnityEngine
 
     public abstract class Collider : Component
     {
-        // Distance along the (normalized) ray, or -1.
+        // Distance along the (normalized) ray, or -1. As in Unity, a ray starting inside the collider misses it.
         internal abstract float Cast(Ray ray, out Vector3 normal);
     }
 
@@ -86,7 +85,7 @@ namespace UnityEngine
         {
             Bounds b = bounds;
             normal = -ray.direction;
-            if (b.Contains(ray.origin)) return 0f;
+            if (b.Contains(ray.origin)) return -1;
             float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity;
             int axis = -1;
             for (int i = 0; i < 3; i++)
@@ -126,74 +125,52 @@ namespace UnityEngine
         {
             var hits = new List<RaycastHit>();
             if (ray.direction.sqrMagnitude < 1e-12f) return hits;
-            foreach (var go in Engine.objects.ToArray())
+            foreach (var col in Object.FindObjectsOfType<Collider>())
             {
-                if (go.destroyed || (layerMask & (1 << go.layer)) == 0 || !go.activeInHierarchy || !go.IsInScene) continue;
-                foreach (var c in go.components)
-                {
-                    if (!(c is Collider col) || col.destroyed) continue;
-                    float d = col.Cast(ray, out var n);
-                    if (d < 0 || d > maxDistance) continue;
-                    hits.Add(new RaycastHit { point = ray.GetPoint(d), normal = n, distance = d });
-                }
+                if ((layerMask & (1 << col.gameObject.layer)) == 0) continue;
+                float d = col.Cast(ray, out var n);
+                if (d < 0 || d > maxDistance) continue;
+                hits.Add(new RaycastHit { point = ray.GetPoint(d), normal = n, distance = d });
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits;
         }
     }
 
-    public enum ForceMode { Force = 0, Acceleration = 5 }
+    public enum ForceMode { Acceleration = 5 }
 
     [Flags]
     public enum RigidbodyConstraints
     {
-        FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezeRotation = 112
+        FreezePositionY = 4, FreezeRotation = 112
     }
 
-    // Each fixed step: forces, drag (v *= 1 / (1 + drag * dt)), constraints, then the
-    // transform moves by velocity * dt and turns by angularVelocity (rad/s) * dt. No gravity.
+    // Each fixed step: forces, drag (v *= 1 / (1 + drag * dt)), the FreezePositionY constraint, then
+    // the transform moves by velocity * dt. No gravity and no turning: angularVelocity is only stored
+    // (the game only ever sets it to zero), so FreezeRotation has nothing to stop.
     public class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
         public Vector3 angularVelocity { get; set; }
         public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
-        public float maxAngularVelocity { get; set; } = 7f;
         public RigidbodyConstraints constraints { get; set; }
         [NonSerialized] Vector3 dv;                      // pending velocity change
 
-        // Applied at the next fixed step. The mass is 1, so Force and Acceleration change the velocity alike.
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force) => dv += force * Time.fixedDeltaTime;
+        // Applied at the next fixed step: Acceleration changes the velocity by force * fixedDeltaTime.
+        public void AddForce(Vector3 force, ForceMode mode) => dv += force * Time.fixedDeltaTime;
 
         internal static void StepAll(float dt)
         {
-            foreach (var go in Engine.objects.ToArray())
-            {
-                if (go.destroyed || !go.activeInHierarchy || !go.IsInScene) continue;
-                foreach (var c in go.components.ToArray())
-                    if (c is Rigidbody rb && !rb.destroyed) rb.Step(dt);
-            }
+            foreach (var rb in FindObjectsOfType<Rigidbody>()) rb.Step(dt);
         }
 
         void Step(float dt)
         {
             Vector3 v = (velocity + dv) * (1f / (1f + drag * dt));
-            Vector3 w = angularVelocity * (1f / (1f + angularDrag * dt));
             dv = Vector3.zero;
-            var k = constraints;
-            if ((k & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0;
-            if ((k & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
-            if ((k & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0;
-            if ((k & RigidbodyConstraints.FreezeRotationX) != 0) w.x = 0;
-            if ((k & RigidbodyConstraints.FreezeRotationY) != 0) w.y = 0;
-            if ((k & RigidbodyConstraints.FreezeRotationZ) != 0) w.z = 0;
-            if (w.magnitude > maxAngularVelocity) w = w.normalized * maxAngularVelocity;
+            if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0;
             velocity = v;
-            angularVelocity = w;
             transform.position += v * dt;
-            float angle = w.magnitude * dt * Mathf.Rad2Deg;
-            if (angle > 0) transform.rotation = Quaternion.AngleAxis(angle, w) * transform.rotation;
         }
     }
 
