@@ -103,13 +103,15 @@ public class AchievementSlot : MonoBehaviour
                 {
                     max = 20 + PlayerInfo.Instance.myData.achievement_lvl_killenemy * 30;
                 }
-                // This assignment runs on every path and replaces the value set above, so the
-                // target is always level * 20, e.g. level 2 gives 40.
-                max = PlayerInfo.Instance.myData.achievement_lvl_killenemy * 20;
+                else
+                {
+                    // From level 3 on the target is level * 20, e.g. level 3 gives 60.
+                    max = PlayerInfo.Instance.myData.achievement_lvl_killenemy * 20;
+                }
                 break;
             case EAchievement.Level:
-                // The Level case sets no max, so it stays 0 and the ratio below divides by zero.
                 current = (int)PlayerInfo.Instance.myData.mainShipLevel;
+                max = PlayerInfo.Instance.myData.achievement_lvl_level;
                 break;
 
         }

@@ -414,9 +414,10 @@ public class PlayerInfo : MonoBehaviour
         }
         else
         {
-            // With no cloud profile, the local one is kept and re-saved; the per-key loops below
-            // still run and overwrite the local flags.
+            // With no cloud profile, the local one is kept and re-saved, and so are the local
+            // flags that the per-key loops below would overwrite.
             SaveData();
+            return;
         }
 
         // Cube is fixed at 1, islands 1 to 6 and doors 0 to 3, giving 24 keys. The loop must cover
@@ -581,6 +582,7 @@ public class PlayerInfo : MonoBehaviour
         else
         {
             SaveData();
+            return;
         }
 
         for (int i = 1; i <= 6; i++)

@@ -574,7 +574,7 @@ public class ShipController : MonoBehaviour
         foreach(var subShip in subShipList)
         {
             // Each escort's timer is seeded from its own HP ratio. The list index matches
-            // subShipList, so escorts added while this runs have no timer entry.
+            // subShipList; an escort added while this runs gets its entry in the loop below.
             totalTimeList.Add(subShip.myShip.myHealth.HpRatio * duration);
         }
 
@@ -588,6 +588,11 @@ public class ShipController : MonoBehaviour
                 {
                     Debug.Log("보조배가 Null 이에욧");
                     continue;
+                }
+
+                if (i == totalTimeList.Count)
+                {
+                    totalTimeList.Add(subShip.myShip.myHealth.HpRatio * duration);
                 }
 
                 // An escort whose timer has passed the duration is left untouched, which keeps its

@@ -159,8 +159,11 @@ public class InventoryTests : SceneTest
 
         Assert.Equal(LanguageManager.Instance.translate("achievement_03"), Row(EAchievement.GetCrew, "Name"));
         Assert.Equal(LanguageManager.Instance.translate("achievement_05"), Row(EAchievement.KillEnemy, "Name"));
-        Assert.Equal(new[] { "(3 / 4)", "(10 / 0)", "(2 / 5)", "(3 / 10)", "(12 / 60)", "(2 / 3)", "(1 / 2)" },
+        Assert.Equal(new[] { "(3 / 4)", "(10 / 1)", "(2 / 5)", "(3 / 10)", "(12 / 60)", "(2 / 3)", "(1 / 2)" },
             System.Array.ConvertAll((EAchievement[])System.Enum.GetValues(typeof(EAchievement)), t => Row(t, "Content")));
         Assert.Equal(0.2f, popup.Find("AchievementKillEnemy/Gauge").GetComponent<Image>().fillAmount, 4);
+        D.achievement_lvl_killenemy = 2;
+        popup.Find("AchievementKillEnemy").GetComponent<AchievementSlot>().Refresh();
+        Assert.Equal("(12 / 80)", Row(EAchievement.KillEnemy, "Content"));
     }
 }

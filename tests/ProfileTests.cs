@@ -200,6 +200,11 @@ public class ProfileTests : SceneTest
     [Fact]
     public void GoogleCloudBackupRestoresTheProfile()
     {
+        // With no profile in the cloud yet, a restore keeps what was won here.
+        P.BuyFlag(2);
+        P.SetClearIsland(4);
+        UnityEngine.Object.FindObjectOfType<UI_SettingPopup>(true).CloudDownload();
+        Assert.True(P.IsHaveFlag(2) && P.GetIsClearIsland(4));
         BackUpChangeAndRestore();
         Assert.Equal("", ISN_NSUbiquitousKeyValueStore.KeyValueStoreObjectForKey("MyData").StringValue);
     }

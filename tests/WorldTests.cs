@@ -39,6 +39,10 @@ public class WorldTests : SceneTest
         sub.Hit(sub.HP_MAX / 2);
         Dock(0);
         Run(0.5f);
+        // An escort that joins in port heals with the rest.
+        Ship.AddSubShip(MyInventoryDataManager.Instance.AddNewShip(EShipType.Cannon, true));
+        Health joined = Ship.subShipList[1].myShip.myHealth;
+        joined.Hit(joined.HP_MAX / 4);
         Assert.True(Speech.gameObject.activeSelf);
         Assert.Equal("26sec Left...", TextOf(Speech, "LeftTime"));
         Assert.Equal("2", TextOf(Speech, "DiaCount"));
@@ -51,7 +55,7 @@ public class WorldTests : SceneTest
         Run(20f);
         Assert.Equal(1500, Hp.HP);
         Assert.Equal(1500, Data.lastLeftHp);
-        Assert.Equal(sub.HP_MAX, sub.HP);
+        Assert.Equal((sub.HP_MAX, joined.HP_MAX), (sub.HP, joined.HP));
         Assert.False(Speech.gameObject.activeSelf);
     }
 
