@@ -163,7 +163,8 @@ public class InventoryTests : SceneTest
             System.Array.ConvertAll((EAchievement[])System.Enum.GetValues(typeof(EAchievement)), t => Row(t, "Content")));
         Assert.Equal(0.2f, popup.Find("AchievementKillEnemy/Gauge").GetComponent<Image>().fillAmount, 4);
         D.achievement_lvl_killenemy = 2;
-        popup.Find("AchievementKillEnemy").GetComponent<AchievementSlot>().Refresh();
+        popup.gameObject.SetActive(false);
+        popup.gameObject.SetActive(true);
         Assert.Equal("(12 / 80)", Row(EAchievement.KillEnemy, "Content"));
     }
 }
