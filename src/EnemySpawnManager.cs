@@ -461,7 +461,7 @@ public class EnemySpawnManager : MonoBehaviour
 				i--;
 			}
 		}
-		base.StopCoroutine(this.SpawnGhostRutine());
+		base.StopCoroutine("SpawnGhostRutine");
 		this.spawnEnemyList.Clear();
 	}
 
@@ -510,7 +510,7 @@ public class EnemySpawnManager : MonoBehaviour
 
 	public void SpawnGhost()
 	{
-		base.StartCoroutine(this.SpawnGhostRutine());
+		base.StartCoroutine("SpawnGhostRutine");
 	}
 
 	/// <summary>

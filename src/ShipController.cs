@@ -809,9 +809,14 @@ public class ShipController : MonoBehaviour
 
         if(!steerSound)
         {
-            // The sound band comes from the gap between the current heading and the target: 10–30°
-            // plays small, 30–100° middle, and 100° or more big. A gap under 10° makes no sound.
+            // The sound band comes from the gap, taken the short way round, between the current
+            // heading and the target: 10–30° plays small, 30–100° middle, and 100° or more big.
+            // A gap under 10° makes no sound.
             float diff = Mathf.Abs(myMathf.GetAngleForward(transform.forward) - angle);
+            if (diff > 180.0f)
+            {
+                diff = 360.0f - diff;
+            }
             bool isPlay = false;
             if (diff > 10.0f && diff < 30.0f)
             {

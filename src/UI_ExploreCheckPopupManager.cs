@@ -56,7 +56,8 @@ public class UI_ExploreCheckPopupManager : MonoBehaviour
         myCanvasGroup.DOFade(1, 0.2f).SetUpdate(true);
         panelsTrans.localScale = Vector3.one * 0.6f;
         panelsTrans.DOScale(1f, 0.4f).SetUpdate(true);
-        // Every opening resets the spin controls left dimmed or swapped by an earlier spin.
+        // Every opening resets the spin controls and roulette parts left dimmed, swapped or hidden
+        // by an earlier spin.
         foreach (var item in spinCanvas)
         {
             item.alpha = 1f;
@@ -64,6 +65,10 @@ public class UI_ExploreCheckPopupManager : MonoBehaviour
         foreach (var item in spinButton)
         {
             item.enabled = true;
+        }
+        foreach (var item in rouletteInactives)
+        {
+            item.SetActive(true);
         }
         spinBtnObj.SetActive(true);
         getBtnObj.SetActive(false);
