@@ -9,7 +9,6 @@ public class GoogleAnalyticsV3 : MonoBehaviour
     /// <summary>Made on first use on its own DontDestroyOnLoad object, and again after it was destroyed.</summary>
     public static GoogleAnalyticsV3 instance => ServiceObject.Get(ref sInstance, "GoogleAnalyticsV3");
 
-
     public void LogEvent(string category, string action, string label, long value)
     {
         Debug.Log("GoogleAnalytics event: " + category + " / " + action + " / " + label + " / " + value);

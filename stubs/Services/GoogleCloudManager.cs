@@ -14,7 +14,6 @@ public class GoogleCloudManager : MonoBehaviour
     /// <summary>Made on first use on its own DontDestroyOnLoad object, and again after it was destroyed.</summary>
     public static GoogleCloudManager Instance => ServiceObject.Get(ref instance, "GoogleCloudManager");
 
-
     /// <summary>Run by GoogleCloudLoad after the values were read.</summary>
     public Action loadAction;
     /// <summary>Run by GoogleCloudSave to fill the values before they are written.</summary>

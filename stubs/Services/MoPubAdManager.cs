@@ -11,7 +11,6 @@ public class MoPubAdManager : MonoBehaviour
     /// <summary>Made on first use on its own DontDestroyOnLoad object, and again after it was destroyed.</summary>
     public static MoPubAdManager Instance => ServiceObject.Get(ref instance, "MoPubAdManager");
 
-
     public void ShowRewardedVideo(Action onReward)
     {
         Debug.Log("MoPub: rewarded video played through");
