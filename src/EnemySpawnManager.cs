@@ -100,10 +100,7 @@ public class EnemySpawnManager : MonoBehaviour
 	private void Start()
 	{
 		base.StartCoroutine(this.SpawnEnemy());
-		this.islandLayer = LayerMask.GetMask(new string[]
-		{
-			"Island"
-		});
+		this.islandLayer = LayerMask.GetMask("Island");
 		this.shipList.Add(EShipType.Normal);
 		this.shipList.Add(EShipType.Cannon);
 		this.shipList.Add(EShipType.Rapid);
@@ -165,37 +162,37 @@ public class EnemySpawnManager : MonoBehaviour
                 // Levelfactor is the wave size, and the fraction is the chance of one extra ship:
                 // with 2.3, a wave has 2 ships, or 3 ships about 30% of the time.
                 float shipLevelFactor = this.mainShipData.dataArray[(int)PlayerInfo.Instance.myData.mainShipLevel - 1].Levelfactor;
-                int num = (int)(shipLevelFactor / 1f);
-                float level = shipLevelFactor - 1f * (float)num;
-                level *= 1000f;
-                if (UnityEngine.Random.Range(0f, 1000f) <= level)
+                int shipCount = (int)shipLevelFactor;
+                float extraShipChance = shipLevelFactor - shipCount;
+                extraShipChance *= 1000f;
+                if (UnityEngine.Random.Range(0f, 1000f) <= extraShipChance)
                 {
-                    num++;
+                    shipCount++;
                 }
                 bool mainTypeSpawned = false;
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < shipCount; i++)
                 {
                     // At the cap of 15, the wave ship farthest from the player is destroyed first
                     // to make room. ShipDestroy is assumed to remove it from the list through
                     // RemoveEnemyList.
                     if(!IsCanSpawnLimit)
                     {
-                        float fpsLength = 0;
-                        ShipBase keepTarget = null;
+                        float farthestSqrDistance = 0;
+                        ShipBase farthestShip = null;
                         foreach (var item in spawnEnemyList)
                         {
-                            Vector3 fpsVec = playerTrans.position - item.transform.position;
-                            float len = fpsVec.sqrMagnitude;
+                            Vector3 toPlayer = playerTrans.position - item.transform.position;
+                            float sqrDistance = toPlayer.sqrMagnitude;
 
-                            if (fpsLength < len)
+                            if (farthestSqrDistance < sqrDistance)
                             {
-                                keepTarget = item;
-                                fpsLength = len;
+                                farthestShip = item;
+                                farthestSqrDistance = sqrDistance;
                             }
                         }
-                        if (keepTarget != null)
+                        if (farthestShip != null)
                         {
-                            keepTarget.ShipDestroy(false);
+                            farthestShip.ShipDestroy(false);
                         }
                     }
 
@@ -216,7 +213,7 @@ public class EnemySpawnManager : MonoBehaviour
                     // once per wave and only in waves of 3 or more; otherwise it falls into the
                     // Normal band. Anything above 89 becomes Multi. Each band name is offset by
                     // one from the type it yields: the "rapid" band gives Normal, for example.
-                    if (random <= normalTypeRate && false == mainTypeSpawned && num >= 3)
+                    if (random <= normalTypeRate && false == mainTypeSpawned && shipCount >= 3)
                     {
                         spawnType = EShipType.Main;
                         mainTypeSpawned = true;
@@ -246,14 +243,14 @@ public class EnemySpawnManager : MonoBehaviour
                     {
                         spawnType = EShipType.Multi;
                     }
-                    Vector3 workVec = Vector3.zero;
+                    Vector3 sideOffset = Vector3.zero;
                     // The first ship sits straight ahead. Ship i is pushed sideways by 8 to 29
                     // times i units to a random side, so later ships fan out wider.
                     if (i != 0)
                     {
-						workVec = (float)(UnityEngine.Random.Range(8,30) * i) * playerTrans.right * (UnityEngine.Random.value < 0.5 ? 1f : (-1f));
+						sideOffset = UnityEngine.Random.Range(8,30) * i * playerTrans.right * (UnityEngine.Random.value < 0.5 ? 1f : (-1f));
                     }
-                    Vector3 targetPos = playerTrans.position + playerTrans.forward * spawnRange + workVec;
+                    Vector3 targetPos = playerTrans.position + playerTrans.forward * spawnRange + sideOffset;
                     this.SpawnEnemyModel(playerTrans, spawnRange, out newShip, targetPos);
                     if (isMainShip)
                     {
@@ -275,7 +272,7 @@ public class EnemySpawnManager : MonoBehaviour
                         // A Main ship brings up to 4 escorts taken from the rest of the wave, and
                         // i skips past them. A wave of 7 with Main first gives Main plus 4
                         // escorts, then 2 separate ships.
-                        int spawnedNum = Mathf.Min(num - i - 1, 4);
+                        int spawnedNum = Mathf.Min(shipCount - i - 1, 4);
                         i += spawnedNum;
                         enemyController.listNum = 0;
                         for (int j = 0; j < spawnedNum; j++)
@@ -322,19 +319,19 @@ public class EnemySpawnManager : MonoBehaviour
                     if (!isMainShip)
                     {
                         int randomType = UnityEngine.Random.Range(0, this.shipList.Count);
-                        ShipSubData shipSubData2 = ShipDataManager.Instance.GetSubShipData(spawnType, (EShipSub)myLevelNum);
-                        if (shipSubData2 == null || shipSubData2.modelSrc == null)
-                            shipSubData2 = ShipDataManager.Instance.GetSubShipData(spawnType, EShipSub.LEVEL_01);
-                        ShipBaseData baseData2 = ShipDataManager.Instance.GetShipBaseData(spawnType);
-                        if (shipSubData2.enemyModelSrc != null)
+                        ShipSubData shipSubData = ShipDataManager.Instance.GetSubShipData(spawnType, (EShipSub)myLevelNum);
+                        if (shipSubData == null || shipSubData.modelSrc == null)
+                            shipSubData = ShipDataManager.Instance.GetSubShipData(spawnType, EShipSub.LEVEL_01);
+                        ShipBaseData baseData = ShipDataManager.Instance.GetShipBaseData(spawnType);
+                        if (shipSubData.enemyModelSrc != null)
                         {
-                            newShip.SpawnShipModel(shipSubData2.enemyModelSrc, ELayerType.Enemy);
+                            newShip.SpawnShipModel(shipSubData.enemyModelSrc, ELayerType.Enemy);
                         }
                         else
                         {
-                            newShip.SpawnShipModel(shipSubData2.modelSrc, ELayerType.Enemy);
+                            newShip.SpawnShipModel(shipSubData.modelSrc, ELayerType.Enemy);
                         }
-                        newShip.SetBaseData(baseData2);
+                        newShip.SetBaseData(baseData);
                         newShip.SetLevel(SpawnLevel);
                     }
 
@@ -357,16 +354,12 @@ public class EnemySpawnManager : MonoBehaviour
 	/// </summary>
 	public void AllEnemiesGobackNow()
 	{
-		List<ShipBase>.Enumerator enumerator = this.spawnEnemyList.GetEnumerator();
+		foreach (ShipBase current in this.spawnEnemyList)
 		{
-			while (enumerator.MoveNext())
+			ShipEnemyController component = current.GetComponent<ShipEnemyController>();
+			if (component != null)
 			{
-				ShipBase current = enumerator.Current;
-				ShipEnemyController component = current.GetComponent<ShipEnemyController>();
-				if (component != null)
-				{
-					component.StartGoBackStartPositionCoroutine(0.5f);
-				}
+				component.StartGoBackStartPositionCoroutine(0.5f);
 			}
 		}
 	}
@@ -379,13 +372,12 @@ public class EnemySpawnManager : MonoBehaviour
 	public ShipBase Spawn(EShipType spawnType, int level)
 	{
 		ShipBase result = null;
-		int num = level;
-		num = Mathf.Clamp(num / 100 + 1, 1, 10);
+		int modelLevel = Mathf.Clamp(level / 100 + 1, 1, 10);
 		ShipBaseData shipBaseData = ShipDataManager.Instance.GetShipBaseData(spawnType);
 		ShipGenerator.Instance.SpawnEnemy(Vector3.zero, Quaternion.identity, out result);
 		if (spawnType == EShipType.Main || EShipType.Elite == spawnType)
 		{
-			ShipMainData mainData = ShipDataManager.Instance.GetMainData((EShipMain)num);
+			ShipMainData mainData = ShipDataManager.Instance.GetMainData((EShipMain)modelLevel);
 			if (mainData.modelSrc == null)
 			{
 				mainData = ShipDataManager.Instance.GetMainData(EShipMain.LEVEL_01);
@@ -401,7 +393,7 @@ public class EnemySpawnManager : MonoBehaviour
 		}
 		else
 		{
-			ShipSubData subShipData = ShipDataManager.Instance.GetSubShipData(spawnType, (EShipSub)num);
+			ShipSubData subShipData = ShipDataManager.Instance.GetSubShipData(spawnType, (EShipSub)modelLevel);
 			if (subShipData == null || subShipData.modelSrc == null)
 				subShipData = ShipDataManager.Instance.GetSubShipData(spawnType, EShipSub.LEVEL_01);
 			if (subShipData.enemyModelSrc != null)
@@ -529,13 +521,10 @@ public class EnemySpawnManager : MonoBehaviour
 		Vector3 forward = Quaternion.Euler(0f, -10f, 0f) * Vector3.forward;
 		Vector3 spawnPos = playerPos + new Vector3(-8f, 0f, 48f);
 		RaycastHit raycastHit;
-		if (Physics.Raycast(playerPos, forward, out raycastHit, 70f, LayerMask.GetMask(new string[]
+		if (Physics.Raycast(playerPos, forward, out raycastHit, 70f, LayerMask.GetMask("Island")))
 		{
-			"Island"
-		})))
-		{
-			Vector3 a = playerPos - raycastHit.point;
-			spawnPos = raycastHit.point + a.normalized * 30f;
+			Vector3 toPlayer = playerPos - raycastHit.point;
+			spawnPos = raycastHit.point + toPlayer.normalized * 30f;
 		}
 		Vector3 smokePos = spawnPos + Quaternion.Euler(0f, -180f, 0f) * Vector3.forward * 10f + Vector3.up * 11f;
 		GameObject smokeObj = UnityEngine.Object.Instantiate<GameObject>(this.ghostParticleSrc, smokePos, Quaternion.Euler(0f, -180f, 0f));
@@ -569,8 +558,8 @@ public class EnemySpawnManager : MonoBehaviour
 		shipBase.SpawnShipModel(subShipData.enemyModelSrc, ELayerType.Enemy);
 		shipBase.SetBaseData(shipBaseData);
 		shipBase.SetLevel(1);
-		int num = (int)((float)shipBase.myHealth.HP_MAX * 0.5f);
-		shipBase.myHealth.SetHealthPoint(num, num);
+		int hp = (int)(shipBase.myHealth.HP_MAX * 0.5f);
+		shipBase.myHealth.SetHealthPoint(hp, hp);
 		shipBase.DamageFactor = 0f;
 	}
 
@@ -582,18 +571,18 @@ public class EnemySpawnManager : MonoBehaviour
 		Transform playerTrans = GameManager.Instance.playerShip.transform;
 		for (int i = 0; i < 2; i++)
 		{
-			Vector3 vector = new Vector3(UnityEngine.Random.Range(-1f, 1f), 0f, UnityEngine.Random.Range(-1f, 1f));
-			vector = vector.normalized * 3f;
+			Vector3 offset = new Vector3(UnityEngine.Random.Range(-1f, 1f), 0f, UnityEngine.Random.Range(-1f, 1f));
+			offset = offset.normalized * 3f;
 			ShipBase shipBase;
 			this.SpawnEnemyModel(playerTrans, 22f, out shipBase, Vector3.zero);
-			shipBase.transform.position += vector;
+			shipBase.transform.position += offset;
 			ShipSubData subShipData = ShipDataManager.Instance.GetSubShipData(EShipType.Normal, EShipSub.LEVEL_01);
 			ShipBaseData shipBaseData = ShipDataManager.Instance.GetShipBaseData(EShipType.Normal);
 			shipBase.SpawnShipModel(subShipData.enemyModelSrc, ELayerType.Enemy);
 			shipBase.SetBaseData(shipBaseData);
 			shipBase.SetLevel(1);
-			int num = (int)((float)shipBase.myHealth.HP_MAX * 0.6f);
-			shipBase.myHealth.SetHealthPoint(num, num);
+			int hp = (int)(shipBase.myHealth.HP_MAX * 0.6f);
+			shipBase.myHealth.SetHealthPoint(hp, hp);
 			shipBase.DamageFactor = 0f;
 			this.AddEnemyList(shipBase);
 		}

@@ -20,15 +20,11 @@ public class EnvironmentDataManager : MonoBehaviour
 	public void AddDictionaryList()
 	{
 		this.environmentDic.Clear();
-		using (List<EnvironmentData>.Enumerator enumerator = this.environmentList.GetEnumerator())
+		foreach (EnvironmentData current in this.environmentList)
 		{
-			while (enumerator.MoveNext())
+			if (!this.environmentDic.ContainsKey(current.id))
 			{
-				EnvironmentData current = enumerator.Current;
-				if (!this.environmentDic.ContainsKey(current.id))
-				{
-					this.environmentDic.Add(current.id, current);
-				}
+				this.environmentDic.Add(current.id, current);
 			}
 		}
 	}

@@ -36,15 +36,15 @@ public class EnvironmentManager : MonoBehaviour
 		// every 68 s.
 		if (this.typeBlueList.Count > 0)
 		{
-			base.StartCoroutine(this.EnvironmentCoolTimeRutine(this.typeBlueList, 194f));
+			base.StartCoroutine(this.EnvironmentCoolTimeRutine(this.typeBlueList, BLUE_COOLTIME));
 		}
 		if (this.typeRedList.Count > 0)
 		{
-			base.StartCoroutine(this.EnvironmentCoolTimeRutine(this.typeRedList, 86f));
+			base.StartCoroutine(this.EnvironmentCoolTimeRutine(this.typeRedList, RED_COOLTIME));
 		}
 		if (this.typeGreenList.Count > 0)
 		{
-			base.StartCoroutine(this.EnvironmentCoolTimeRutine(this.typeGreenList, 68f));
+			base.StartCoroutine(this.EnvironmentCoolTimeRutine(this.typeGreenList, GREEN_COOLTIME));
 		}
 		base.StartCoroutine(this.EtcEnvironmentRutine());
 	}
@@ -89,11 +89,11 @@ public class EnvironmentManager : MonoBehaviour
 						yield return new WaitForSeconds(5f);
 						// 3 to 7 tornadoes, placed 20 to 80 units ahead within ±50 degrees of the
 						// player's heading.
-						int num = UnityEngine.Random.Range(3, 8);
-						for (int i = 0; i < num; i++)
+						int tornadoCount = UnityEngine.Random.Range(3, 8);
+						for (int i = 0; i < tornadoCount; i++)
 						{
-							Vector3 a = Quaternion.Euler(0f, UnityEngine.Random.Range(-50f, 50f), 0f) * playerShip.transform.forward;
-							Vector3 position = playerShip.transform.position + a * UnityEngine.Random.Range(20f, 80f);
+							Vector3 direction = Quaternion.Euler(0f, UnityEngine.Random.Range(-50f, 50f), 0f) * playerShip.transform.forward;
+							Vector3 position = playerShip.transform.position + direction * UnityEngine.Random.Range(20f, 80f);
 							UnityEngine.Object.Instantiate<GameObject>(this.tornadoSrc, position, Quaternion.identity);
 						}
 						PlayerInfo.Instance.myData.tornadoEventTotalTime -= 420f;
@@ -133,10 +133,10 @@ public class EnvironmentManager : MonoBehaviour
                 totalTime -= coolTime;
                 int randomIndex = UnityEngine.Random.Range(0, list.Count);
                 EnvironmentObject environment = list[randomIndex];
-                Vector3 vector = Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f) * Vector3.forward;
+                Vector3 direction = Quaternion.Euler(0f, UnityEngine.Random.Range(0f, 360f), 0f) * Vector3.forward;
                 environment.gameObject.SetActive(true);
-                environment.transform.position = base.transform.position + vector * 200f;
-                environment.transform.forward = -(Quaternion.Euler(0f, UnityEngine.Random.Range(3f, 15f) * ((UnityEngine.Random.value <= 0.5f) ? -1f : 1f), 0f) * vector);
+                environment.transform.position = base.transform.position + direction * 200f;
+                environment.transform.forward = -(Quaternion.Euler(0f, UnityEngine.Random.Range(3f, 15f) * ((UnityEngine.Random.value <= 0.5f) ? -1f : 1f), 0f) * direction);
                 environment.transform.parent = null;
                 environment.InactiveAction = delegate ()
                 {

@@ -38,14 +38,10 @@ public class FlagManager : MonoBehaviour
 	private void Awake()
 	{
 		FlagManager.Instance = this;
-		using (List<FlagInfo>.Enumerator enumerator = this.flagList.GetEnumerator())
+		foreach (FlagInfo current in this.flagList)
 		{
-			while (enumerator.MoveNext())
-			{
-				FlagInfo current = enumerator.Current;
-				// Throws if two flags share an id.
-				this.flagDic.Add(current.id, current);
-			}
+			// Throws if two flags share an id.
+			this.flagDic.Add(current.id, current);
 		}
 	}
 
@@ -69,28 +65,24 @@ public class FlagManager : MonoBehaviour
 		this.AbilityCoolTime = 0f;
 		this.AbilityAcceleration = 0f;
 		this.AbilityRotation = 0f;
-		using (List<FlagInfo>.Enumerator enumerator = this.flagList.GetEnumerator())
+		foreach (FlagInfo current in this.flagList)
 		{
-			while (enumerator.MoveNext())
+			if (PlayerInfo.Instance.IsHaveFlag(current.id) && current.id != 0)
 			{
-				FlagInfo current = enumerator.Current;
-				if (PlayerInfo.Instance.IsHaveFlag(current.id) && current.id != 0)
+				switch (current.abilityType)
 				{
-					switch (current.abilityType)
-					{
-					case ESailorAbility.ATTACK:
-						this.AbilityAttack += current.abilityValue;
-						break;
-					case ESailorAbility.COOLTIME:
-						this.AbilityCoolTime += current.abilityValue;
-						break;
-					case ESailorAbility.ACCELERATION:
-						this.AbilityAcceleration += current.abilityValue;
-						break;
-					case ESailorAbility.ROTATION:
-						this.AbilityRotation += current.abilityValue;
-						break;
-					}
+				case ESailorAbility.ATTACK:
+					this.AbilityAttack += current.abilityValue;
+					break;
+				case ESailorAbility.COOLTIME:
+					this.AbilityCoolTime += current.abilityValue;
+					break;
+				case ESailorAbility.ACCELERATION:
+					this.AbilityAcceleration += current.abilityValue;
+					break;
+				case ESailorAbility.ROTATION:
+					this.AbilityRotation += current.abilityValue;
+					break;
 				}
 			}
 		}
