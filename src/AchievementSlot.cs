@@ -118,7 +118,7 @@ public class AchievementSlot : MonoBehaviour
 
         // With max 0 this float division yields NaN or infinity rather than throwing; with max > 0
         // a count past the target gives a ratio above 1, which fillAmount clamps.
-        float fillAmoumt = (float)current / (float)max;
+        float fillAmoumt = (float)current / max;
 
         // UI
         contentText.text = string.Format("({0} / {1})", current, max);

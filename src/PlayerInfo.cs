@@ -100,30 +100,30 @@ public class PlayerInfo : MonoBehaviour
                 defalutShipCount = 7;
             }
 
-            int sId = 0;
+            int sailorBonus = 0;
 
 
             // Only the first sailor in the unlimited sub-ship list counts. Owned at level 1 it
             // adds 1, at level 2 it adds 2, and any other level adds nothing. For example, a base
             // of 4 with a level 2 sailor gives 6.
-            List<ESailor> ships = SailorDataManager.Instance.skill_subshipUnLimit;
-            if (ships.Count > 0)
+            List<ESailor> sailors = SailorDataManager.Instance.skill_subshipUnLimit;
+            if (sailors.Count > 0)
             {
-                MySailorInventory inven = MyInventoryDataManager.Instance.GetMySailorData(ships[0]);
+                MySailorInventory inven = MyInventoryDataManager.Instance.GetMySailorData(sailors[0]);
                 if (inven.isHave)
                 {
                     if (inven.level == 1)
                     {
-                        sId = 1;
+                        sailorBonus = 1;
                     }
                     else if (inven.level == 2)
                     {
-                        sId = 2;
+                        sailorBonus = 2;
                     }
                 }
             }
 
-            return defalutShipCount + sId;
+            return defalutShipCount + sailorBonus;
         }
     }
     #endregion

@@ -59,7 +59,7 @@ public class ShipController : MonoBehaviour
         rigidbody = GetComponent<Rigidbody>();
         audioSource = GetComponent<AudioSource>();
 
-        GameObject oOb = Resources.Load<GameObject>("Prefabs/Formation");
+        GameObject formationSrc = Resources.Load<GameObject>("Prefabs/Formation");
         lineList = ShipLineManager.Instance.GetLineData(ELine.LineType_01);
 
         // One formation slot is built for each line entry, placed at the line's local offset
@@ -67,7 +67,7 @@ public class ShipController : MonoBehaviour
         for (int i = 0; i < lineList.Count; i++)
         {
             Vector3 spawnPos = transform.TransformVector(lineList[i].localPosition) + transform.position;
-            FormationPos newFormationPos = Instantiate<GameObject>(oOb, spawnPos, Quaternion.identity, transform).GetComponent<FormationPos>();
+            FormationPos newFormationPos = Instantiate<GameObject>(formationSrc, spawnPos, Quaternion.identity, transform).GetComponent<FormationPos>();
             newFormationPos.index = i;
             formationList.Add(newFormationPos);
         }
@@ -284,18 +284,18 @@ public class ShipController : MonoBehaviour
 
             myEagle = obj.GetComponent<Eagle>();
 
-            int num = 0;
+            int otherBirdCount = 0;
             if (myChestBird != null)
             {
-                num++;
+                otherBirdCount++;
             }
             if (myPirrot != null)
             {
-                num++;
+                otherBirdCount++;
             }
             // Facings depend on how many other birds exist. A lone bird faces 0°, a second bird
             // faces opposite the first, and with three they are set to 0°, 120° and 240°.
-            switch (num)
+            switch (otherBirdCount)
             {
                 case 0:
                     myEagle.modelTrans.localRotation = Quaternion.Euler(0, 0, 0);
@@ -336,16 +336,16 @@ public class ShipController : MonoBehaviour
 
             myPirrot = obj.GetComponent<Pirrot>();
 
-            int num = 0;
+            int otherBirdCount = 0;
             if(myEagle != null)
             {
-                num++;
+                otherBirdCount++;
             }
             if (myChestBird != null)
             {
-                num++;
+                otherBirdCount++;
             }
-            switch(num)
+            switch(otherBirdCount)
             {
                 case 0:
                     myPirrot.modelTrans.localRotation = Quaternion.Euler(0, 0, 0);
@@ -386,16 +386,16 @@ public class ShipController : MonoBehaviour
 
             myChestBird = obj.GetComponent<ChestBird>();
 
-            int num = 0;
+            int otherBirdCount = 0;
             if (myEagle != null)
             {
-                num++;
+                otherBirdCount++;
             }
             if (myPirrot != null)
             {
-                num++;
+                otherBirdCount++;
             }
-            switch (num)
+            switch (otherBirdCount)
             {
                 case 0:
                     myChestBird.modelTrans.localRotation = Quaternion.Euler(0, 0, 0);

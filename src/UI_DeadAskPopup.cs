@@ -36,9 +36,9 @@ public class UI_DeadAskPopup : MonoBehaviour
         // stop it.
         StartCoroutine("LimitTimeRutine");
 
-        bool b = ((int)PlayerInfo.Instance.myData.resurrectionTicket) > 0;
-        haveObj.SetActive(b);
-        notHaveObj.SetActive(!b);
+        bool haveTicket = ((int)PlayerInfo.Instance.myData.resurrectionTicket) > 0;
+        haveObj.SetActive(haveTicket);
+        notHaveObj.SetActive(!haveTicket);
 
         // Because timeScale is 0, the countdown reads unscaled time.
         Time.timeScale = 0;
@@ -105,15 +105,15 @@ public class UI_DeadAskPopup : MonoBehaviour
     IEnumerator LimitTimeRutine()
     {
         float doTime = 0;
-        float curIndex = 0;
+        float ratio = 0;
         while (true)
         {
             doTime += Time.unscaledDeltaTime;
             // The fill runs from 1 down to 0 over askTime seconds; with an askTime of 5, the bar
             // is half full after 2.5 seconds.
-            curIndex = Mathf.Clamp01(doTime / askTime);
-            topBar.fillAmount = (1 - curIndex);
-            if (curIndex >= 1f)
+            ratio = Mathf.Clamp01(doTime / askTime);
+            topBar.fillAmount = (1 - ratio);
+            if (ratio >= 1f)
             {
                 break;
             }

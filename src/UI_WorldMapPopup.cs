@@ -126,7 +126,7 @@ public class UI_WorldMapPopup : MonoBehaviour
         islandImage.transform.rotation = Quaternion.Euler(0, 0, -selectedIsland.islandRotation.eulerAngles.y);
         islandImage.SetNativeSize();
 
-        Island r = GameManager.Instance.worldManager.GetIslandData(selectedIsland.islandId);
+        Island island = GameManager.Instance.worldManager.GetIslandData(selectedIsland.islandId);
         islandDockRecttransform.anchoredPosition = dockPos;
         if (PlayerInfo.Instance.GetIsClearIsland(selectedIsland.islandId))
         {
@@ -160,7 +160,7 @@ public class UI_WorldMapPopup : MonoBehaviour
         islandLevelText.text = "Lv." + enemyLevelMin + " - " + enemyLevelMax;
 
         // Shows cancel when this island is already the saved destination, and set otherwise.
-        if (PlayerInfo.Instance.myData.destinationIslandId == r.status.islandId)
+        if (PlayerInfo.Instance.myData.destinationIslandId == island.status.islandId)
         {
             cancelDestinationObj.SetActive(true);
             setDestinationObj.SetActive(false);
@@ -174,10 +174,10 @@ public class UI_WorldMapPopup : MonoBehaviour
 
     public void SetDestination()
     {
-        Island r = GameManager.Instance.worldManager.GetIslandData(selectedIsland.islandId);
-        GameManager.Instance.playerShipController.SetDestination(r);
-        PlayerInfo.Instance.myData.destinationIslandId = r.status.islandId;
-        GameManager.Instance.worldManager.RefreshDestination(r);
+        Island island = GameManager.Instance.worldManager.GetIslandData(selectedIsland.islandId);
+        GameManager.Instance.playerShipController.SetDestination(island);
+        PlayerInfo.Instance.myData.destinationIslandId = island.status.islandId;
+        GameManager.Instance.worldManager.RefreshDestination(island);
         GetComponent<PopupAction>().Close();
 
         cancelDestinationObj.SetActive(true);
